@@ -1,0 +1,7 @@
+namespace Zentevo.Windows.Forms
+{
+	/// <summary>
+	/// Summary description for InitializeFunction.
+	/// </summary>
+	public delegate void InitializeFunction();
+}
