@@ -165,9 +165,9 @@ namespace Zentevo.IO {
     // Public static methods ////////////////////////////////////////////////
 
     public static void Sort(FileSystemInfo[] array, FileSortingMode sortMode) {
-      // Sorts in place and ascending. Unsorted leaves the order untouched, and any unknown mode
+      // Sorts in place and ascending. NotSorted leaves the order untouched, and any unknown mode
       // throws.
-      if (sortMode == FileSortingMode.Unsorted)
+      if (sortMode == FileSortingMode.NotSorted)
         return;
 
       IComparer comparer= null;

@@ -482,7 +482,7 @@ public abstract class ExplorerListViewBase : ListView
     {
         this.Visible = false;
         // DumpIconCache is read only in read mode and never written back.
-        if (registry.Mode == Zentevo.WindowsCE.Win32.Registry.ModeType.Read)
+        if (registry.Mode == Zentevo.WindowsCE.Win32.RegistryMode.Read)
             // no dump of the cache, this is a debug feature
             registry.Transfer("DumpIconCache", ref _dumpIconCache, false);
         // Each setting goes through the property setter, so the caption and the list update as

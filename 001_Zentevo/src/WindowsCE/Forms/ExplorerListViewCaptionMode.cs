@@ -10,6 +10,7 @@ namespace Zentevo.WindowsCE.Forms
 		NotControlled,
 		TextPlusDir,
 		Directory,
-		Ignore
+		Ignore,
+		Text
 	}
 }

@@ -22,7 +22,7 @@ namespace Zentevo.WindowsCE.Forms
 				var h = Screen.PrimaryScreen.Bounds.Height;
 			
 				if (h == w) return DisplayFormFactor.SquareScreen;
-				return (h > w ? DisplayFormFactor.Vertical : DisplayFormFactor.Horizontal);
+				return (h > w ? DisplayFormFactor.Portrait : DisplayFormFactor.Landscape);
 			}
 		}
 		#endregion

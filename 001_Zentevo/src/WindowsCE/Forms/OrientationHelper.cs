@@ -51,7 +51,7 @@ namespace Zentevo.WindowsCE.Forms
 			if (_lastDisplayFormFactor == env) return;
 
 			// Square screens use the landscape placement.
-			if (env == DisplayFormFactor.Vertical)
+			if (env == DisplayFormFactor.Portrait)
 			{
 				foreach (ControlInfo ci in _controlInfos)
 				{
@@ -107,8 +107,8 @@ namespace Zentevo.WindowsCE.Forms
 		public void Add(Control control)
 		{
 			int left = control.Left;
-			int width1 = (Zentevo.WindowsCE.Forms.FormUtility.Orientation == DisplayFormFactor.Vertical ? Screen.PrimaryScreen.Bounds.Height : Screen.PrimaryScreen.Bounds.Width);
-			int width2 = (Zentevo.WindowsCE.Forms.FormUtility.Orientation == DisplayFormFactor.Vertical ? Screen.PrimaryScreen.Bounds.Width : Screen.PrimaryScreen.Bounds.Height);
+			int width1 = (Zentevo.WindowsCE.Forms.FormUtility.Orientation == DisplayFormFactor.Portrait ? Screen.PrimaryScreen.Bounds.Height : Screen.PrimaryScreen.Bounds.Width);
+			int width2 = (Zentevo.WindowsCE.Forms.FormUtility.Orientation == DisplayFormFactor.Portrait ? Screen.PrimaryScreen.Bounds.Width : Screen.PrimaryScreen.Bounds.Height);
 
 			control.Width = width2 - 2 * left;
 			Add(control, control.Left, control.Top, width1 - 2 * left, control.Height);

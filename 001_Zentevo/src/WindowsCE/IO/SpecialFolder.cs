@@ -16,7 +16,7 @@ namespace Zentevo.WindowsCE.IO
 			// is returned.
 			StringBuilder buffer = new StringBuilder( 255 );
 			
-			if( !Convert.ToBoolean( NativeMethods.ShellGetSpecialFolderPath( IntPtr.Zero, buffer, (int)folderType, 0 ) ) )
+			if( !System.Convert.ToBoolean( NativeMethods.ShellGetSpecialFolderPath( IntPtr.Zero, buffer, (int)folderType, 0 ) ) )
 				return ( folderType == SpecialFolderType.Windows ? @"\Windows" : @"\" );
 			
 			return buffer.ToString();

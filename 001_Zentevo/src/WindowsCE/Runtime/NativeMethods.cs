@@ -35,6 +35,11 @@ namespace Zentevo.WindowsCE.Runtime
 		private const int FileAnyAccess = 0;
 		private const int FileDeviceHal = 257;
 
+		/// <summary>
+		/// SystemParametersInfo action that writes the platform name as a Unicode string.
+		/// </summary>
+		internal const int SPI_GETPLATFORMTYPE = 257;
+
 		#endregion Fields
 
 		#region Enums
@@ -158,6 +163,32 @@ namespace Zentevo.WindowsCE.Runtime
 		{
 			Receive     		= 1,
 			Send		   		= 2
+		}
+
+		/// <summary>
+		/// List-view messages passed to SendMessage as an int message code.
+		/// </summary>
+		internal sealed class ListViewMessages
+		{
+			internal const int LVM_SETEXTENDEDLISTVIEWSTYLE = 0x1036;
+			internal const int LVM_GETEXTENDEDLISTVIEWSTYLE = 0x1037;
+		}
+
+		//
+		// See: commctrl.h
+		//
+		[Flags]
+		internal enum ListViewExtendedStyles
+		{
+			GRIDLINES			= 0x00000001
+		}
+
+		/// <summary>
+		/// Window value indexes passed to GetWindowLong and SetWindowLong.
+		/// </summary>
+		internal sealed class SetWindowLongConstants
+		{
+			internal const int GETSTYLE = -16;
 		}
 
 		/// <summary>

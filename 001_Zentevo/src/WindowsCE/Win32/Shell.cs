@@ -82,7 +82,7 @@ namespace Zentevo.WindowsCE.Win32
         {
 			// Each icon type maps to its own native loader; an unlisted type returns IntPtr.Zero
 			// instead of throwing.
-			if (iconType == IconType.CompactFrameworkIndicator)
+			if (iconType == IconType.CryptoIndicator)
 			{
 				return NativeMethods.LoadIndicatorIconCCrryyppttoo(large);
 			}
