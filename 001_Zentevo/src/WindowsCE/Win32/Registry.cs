@@ -131,9 +131,9 @@ namespace Zentevo.WindowsCE.Win32
 		/// </summary>
 		public void Transfer(string name, ref Color theValue, Color defaultValue)
 		{
-			int red = defaultValue.R;
-			int green = defaultValue.G;
-			int blue = defaultValue.B;
+			int red = theValue.R;
+			int green = theValue.G;
+			int blue = theValue.B;
 			Transfer(name + ".R", ref red, defaultValue.R);
 			Transfer(name + ".G", ref green, defaultValue.G);
 			Transfer(name + ".B", ref blue, defaultValue.B);
