@@ -469,7 +469,8 @@ void *SendMessage(void *window, int message, int wParam, int lParam)
         return (void *)(intptr_t)old;
     }
     case 0x1037: return (void *)(intptr_t)window_value((intptr_t)window, 0x1036)->value;
-    case 222: window_value((intptr_t)window, message)->value = lParam; return NULL;
+    case 221: return (void *)(intptr_t)window_value((intptr_t)window, 222)->value; /* EM_GETINPUTMODE */
+    case 222: window_value((intptr_t)window, message)->value = lParam; return NULL; /* EM_SETINPUTMODE */
     default: errno = ERROR_NOT_SUPPORTED; return NULL;
     }
 }

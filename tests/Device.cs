@@ -31,6 +31,23 @@ static class Device
         return folder;
     }
 
+    [DllImport("libc")] static extern int dup(int fd);
+    [DllImport("libc")] static extern int dup2(int fd, int fd2);
+    [DllImport("libc")] static extern int open(string path, int flags, int mode);
+    [DllImport("libc")] static extern int close(int fd);
+
+    /// <summary>Runs the action and returns the "[device]" lines that the stand-ins wrote.</summary>
+    public static string Capture(Action action)
+    {
+        string file = Path.GetTempFileName();
+        int saved = dup(2), fd = open(file, 0x1 | 0x200, 0);
+        dup2(fd, 2);
+        close(fd);
+        try { action(); }
+        finally { dup2(saved, 2); close(saved); }
+        return File.ReadAllText(file);
+    }
+
     [DllImport("coredll")] public static extern IntPtr GetFocus();
     [DllImport("coredll")] public static extern int GetWindowLongW(IntPtr window, int index);
     [DllImport("coredll")] public static extern IntPtr SendMessage(IntPtr window, int message, int wParam, int lParam);
