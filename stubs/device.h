@@ -24,7 +24,7 @@ typedef uint16_t wchar16;
 #define ICON_COLOUR(h) ((int)((intptr_t)(h) & 0xff))
 #define ICON_COLOUR_FOLDER 30
 
-static void device_mkdirs(const char *path)
+static inline void device_mkdirs(const char *path)
 {
     char buf[4096];
     snprintf(buf, sizeof buf, "%s", path);
@@ -34,7 +34,7 @@ static void device_mkdirs(const char *path)
 }
 
 /* The state folder, created on first use. */
-static const char *device_dir(void)
+static inline const char *device_dir(void)
 {
     static char dir[4096];
     const char *env = getenv("ZENTEVO_DEVICE_DIR");
@@ -46,7 +46,7 @@ static const char *device_dir(void)
     return dir;
 }
 
-static void device_log(const char *format, ...)
+static inline void device_log(const char *format, ...)
 {
     va_list args;
     va_start(args, format);
@@ -57,7 +57,7 @@ static void device_log(const char *format, ...)
     va_end(args);
 }
 
-static size_t u16len(const wchar16 *s)
+static inline size_t u16len(const wchar16 *s)
 {
     size_t n = 0;
     while (s && s[n]) n++;
@@ -65,7 +65,7 @@ static size_t u16len(const wchar16 *s)
 }
 
 /* UTF-16 to UTF-8 into a new buffer; NULL gives "". */
-static char *u16_to_utf8(const wchar16 *s)
+static inline char *u16_to_utf8(const wchar16 *s)
 {
     size_t n = u16len(s);
     char *out = malloc(n * 3 + 1), *o = out;
@@ -84,7 +84,7 @@ static char *u16_to_utf8(const wchar16 *s)
 }
 
 /* A device path (backslashes) as a path of this machine, in a new buffer. */
-static char *device_path(const wchar16 *s)
+static inline char *device_path(const wchar16 *s)
 {
     char *p = u16_to_utf8(s);
     for (char *c = p; *c; c++)
@@ -93,12 +93,12 @@ static char *device_path(const wchar16 *s)
 }
 
 /* The clipboard: UTF-16 text in <state>/clipboard, without terminator. */
-static void clipboard_file(char *path, size_t size)
+static inline void clipboard_file(char *path, size_t size)
 {
     snprintf(path, size, "%s/clipboard", device_dir());
 }
 
-static void clipboard_set(const wchar16 *text)
+static inline void clipboard_set(const wchar16 *text)
 {
     char path[4200];
     clipboard_file(path, sizeof path);
@@ -108,7 +108,7 @@ static void clipboard_set(const wchar16 *text)
     fclose(f);
 }
 
-static void clipboard_clear(void)
+static inline void clipboard_clear(void)
 {
     char path[4200];
     clipboard_file(path, sizeof path);
@@ -116,7 +116,7 @@ static void clipboard_clear(void)
 }
 
 /* The text with a terminator in a new buffer, or NULL when the clipboard holds none. */
-static wchar16 *clipboard_get(void)
+static inline wchar16 *clipboard_get(void)
 {
     char path[4200];
     clipboard_file(path, sizeof path);
