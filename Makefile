@@ -8,7 +8,7 @@ OUTDIRS := tests/bin/$(CONFIG)/net48 002_ZentevoTaxometer/bin/$(CONFIG)/net48 ex
 XRUN    := $(if $(DISPLAY),,xvfb-run -a -s "-screen 0 800x600x24")
 export MONO_IOMAP := all
 
-.PHONY: all build stubs test
+.PHONY: all build stubs test run
 
 all: build
 
@@ -26,3 +26,6 @@ test: build
 	rm -f tests/results.xml
 	-$(XRUN) mono $(XUNIT) tests/bin/$(CONFIG)/net48/Tests.dll -noshadow -xml tests/results.xml
 	python3 -c "import sys,xml.etree.ElementTree as E; a=E.parse('tests/results.xml').getroot().find('assembly'); p,f,t=(int(a.get(k)) for k in ('passed','failed','total')); print(f'{p} passed, {f} failed'); sys.exit(0 if t and not f and not int(a.get('errors','0')) else 1)"
+
+run: build
+	$(XRUN) mono 002_ZentevoTaxometer/bin/$(CONFIG)/net48/Taxometer.exe

@@ -1,0 +1,9 @@
+namespace Zentevo.Taxometer.Pricing.Configuration
+{
+	public enum TariffType
+	{
+		WorkingDay,
+		Night,
+		RedLetterDay
+	}
+}
