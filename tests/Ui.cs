@@ -15,6 +15,15 @@ static class Ui
     /// </summary>
     public static List<string> Answer(DialogResult answer, Action action)
     {
+        return Drive(form => form.DialogResult = answer, action);
+    }
+
+    /// <summary>
+    /// Runs the action; every modal form that opens meanwhile is handed to onModal, which must
+    /// close it. Returns "caption: text" of each form, text as a message box shows it.
+    /// </summary>
+    public static List<string> Drive(Action<Form> onModal, Action action)
+    {
         var seen = new List<string>();
         var timer = new Timer { Interval = 50 };
         timer.Tick += delegate
@@ -24,7 +33,7 @@ static class Ui
                 {
                     FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     seen.Add(form.Text + ": " + (text != null ? text.GetValue(form) : ""));
-                    form.DialogResult = answer;
+                    onModal(form);
                     return;
                 }
         };
@@ -32,6 +41,17 @@ static class Ui
         try { action(); }
         finally { timer.Dispose(); }
         return seen;
+    }
+
+    /// <summary>Types the text into the input form's box and clicks its first menu item.</summary>
+    public static Action<Form> Enter(string text)
+    {
+        return form =>
+        {
+            foreach (Control control in form.Controls)
+                if (control is TextBox) control.Text = text;
+            form.Menu.MenuItems[0].PerformClick();
+        };
     }
 
     public static T Get<T>(object owner, string field)
