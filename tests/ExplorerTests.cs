@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using Directory = System.IO.Directory;
+using FileSortingMode = Zentevo.IO.FileSortingMode;
 using Zentevo.WindowsCE;
 using Zentevo.WindowsCE.Cryptography;
 using Zentevo.WindowsCE.Forms;
@@ -91,5 +92,155 @@ public class ExplorerTests : IDisposable
         _list.DoRefreshSelected();
         Assert.Equal("12", _list.Items.Cast<ListViewItem>().First(i => i.Text == "notes.txt").SubItems[1].Text);
         Assert.StartsWith("notes.txt; 12; ", _status.Text);
+    }
+
+    string Local(string name)
+    {
+        return Path.Combine(_root.Replace('\\', '/'), name);
+    }
+
+    [Fact]
+    public void L15_CopyCutAndPaste()
+    {
+        _list.MultipleSelection = false;
+        Select("notes.txt");
+        _list.DoCopyToClipboard(true);
+        Assert.Equal(_root + @"\notes.txt", TextClipboard.Get());
+        Assert.True(_list.SomethingOnClipboard);
+        _list.DoPasteFileOrDirectory();
+        Assert.True(File.Exists(Local("Copy of notes.txt")));
+        Assert.Equal("Copy of notes.txt", Names()[0]);
+
+        _list.DoItemAction("empty", true);
+        _list.DoPasteFileOrDirectory();
+        Assert.Equal("notes", File.ReadAllText(Local("empty/notes.txt")));
+        _list.DoChangeDirectoryUp();
+
+        _list.MultipleSelection = true;
+        _list.InternalClipboard = true;
+        Select("docs.lnk", "notes.txt");
+        _list.DoCopyToClipboard(false);
+        Assert.Equal(_root + "\\docs.lnk\r\n" + _root + "\\notes.txt\r\n", _list.InternalClipboardStore);
+        List<string> boxes = Ui.Answer(DialogResult.Yes, () => _list.DoPasteFileOrDirectory());
+        Assert.Equal(2, boxes.Count(b => b.StartsWith("Error: Source and destination are the same!")));
+        _list.DoItemAction("docs", true);
+        _list.DoPasteFileOrDirectory();
+        Assert.True(File.Exists(Local("docs/notes.txt")));
+        Assert.False(File.Exists(Local("notes.txt")));
+
+        _list.InternalClipboardStore = _root + @"\docs\a.txt";
+        boxes = Ui.Answer(DialogResult.No, () => _list.DoPasteFileOrDirectory());
+        Assert.Equal(new[] { "Error: Source and destination are the same!", "Paste Operation: There was an error with 'a.txt'.\r\nYes = Ignore\r\nNo = Ignore and continue without further warnings\r\nCancel = Stop pasting file(s)" }, boxes);
+
+        _list.CurrentDirectory = _root;
+        _list.InternalClipboardStore = _root + @"\docs\a.txt" + "\r\n" + _root + @"\docs";
+        _list.DoPasteShortcut();
+        Assert.Equal(new[] { "Shortcut to docs.lnk", "Shortcut to a.txt.lnk" }, Names().Take(2).ToArray());
+        Assert.Equal(_root + @"\docs", Zentevo.WindowsCE.IO.Shortcut.GetTarget(Local("Shortcut to docs.lnk")));
+
+        _list.DoResetClipboard();
+        Assert.False(_list.SomethingOnClipboard);
+    }
+
+    [Fact]
+    public void L15_RenameNewFolderAndDelete()
+    {
+        _list.MultipleSelection = false;
+        Select("notes.txt");
+        List<string> boxes = Ui.Drive(Ui.Enter("bad/name"), () => _list.DoRenameAction());
+        Assert.Equal(new[] { "Rename: " }, boxes);
+        Assert.True(File.Exists(Local("notes.txt")));
+        Ui.Drive(Ui.Enter("renamed.txt"), () => _list.DoRenameAction());
+        Assert.True(File.Exists(Local("renamed.txt")));
+        Assert.Contains("renamed.txt", Names());
+
+        Ui.Drive(Ui.Enter("made"), () => _list.DoNewDirectoryAction());
+        Assert.True(Directory.Exists(Local("made")));
+        Assert.Equal("made", Names()[0]);
+        Ui.Drive(form => form.Menu.MenuItems[1].PerformClick(), () => _list.DoNewDirectoryAction());
+        Assert.Equal(3, Directory.GetDirectories(_root.Replace('\\', '/')).Length);
+
+        Select("renamed.txt");
+        Assert.Equal(new[] { "Confirm Delete: Really delete " + _root + @"\renamed.txt?" }, Ui.Answer(DialogResult.Yes, () => _list.DoDeleteAction()));
+        Assert.False(File.Exists(Local("renamed.txt")));
+        Assert.DoesNotContain("renamed.txt", Names());
+        Select("docs");
+        Ui.Answer(DialogResult.Cancel, () => _list.DoDeleteAction());
+        Assert.True(Directory.Exists(Local("docs")));
+        Ui.Answer(DialogResult.Yes, () => _list.DoDeleteAction());
+        Assert.False(Directory.Exists(Local("docs")));
+
+        _list.MultipleSelection = true;
+        Select("empty", "secret.txt");
+        Assert.Equal(new[] { "Confirm Delete: Really delete 2 files?" }, Ui.Answer(DialogResult.Yes, () => _list.DoDeleteAction()));
+        Assert.False(Directory.Exists(Local("empty")));
+        Assert.Equal(new[] { "made", "docs.lnk" }, Names());
+    }
+
+    [Fact]
+    public void L15_SettingsHistoryIconsAndStatus()
+    {
+        Assert.True(_list.StatusBarFullName);
+        Assert.Equal(FileSortingMode.ByName, _list.SortMode);
+        _list.SortMode = FileSortingMode.BySize;
+        Assert.Equal(new[] { "docs", "empty", "notes.txt" }, Names().Take(3).ToArray());
+
+        Assert.DoesNotContain(".hidden", Names());
+        File.WriteAllText(Local(".hidden"), "h");
+        _list.ShowHiddenFiles = true;
+        Assert.Contains(".hidden", Names());
+        _list.ShowHiddenFiles = false;
+        Assert.DoesNotContain(".hidden", Names());
+
+        _list.ShowAttributeColumn = true;
+        Assert.Equal(4, _list.Columns.Count);
+        Assert.Equal("+", _list.Items.Cast<ListViewItem>().First(i => i.Text == "secret.txt").SubItems[1].Text);
+        _list.ShowAttributeColumn = false;
+        Assert.Equal(3, _list.Columns.Count);
+
+        _list.CaptionMode = ExplorerListViewCaptionMode.TextPlusDir;
+        Assert.Equal("Files-" + _root, _form.Text);
+        _list.CaptionMode = ExplorerListViewCaptionMode.Text;
+        Assert.Equal("Files", _form.Text);
+        _list.CaptionMode = ExplorerListViewCaptionMode.Ignore;
+        _list.DoItemAction("docs", true);
+        Assert.Equal("Files", _form.Text);
+
+        Assert.Equal(new[] { _root, _root + @"\docs" }, _history.Items.Cast<string>().ToArray());
+        Assert.Equal(2, _list.HistoryCount);
+        _list.HistoryRemove(false);
+        Assert.Equal(new[] { _root, @"\" }, _history.Items.Cast<string>().ToArray());
+        _list.HistoryRemove(true);
+        Assert.Equal(new[] { @"\" }, _history.Items.Cast<string>().ToArray());
+        _list.CurrentDirectory = _root;
+
+        int folder = _list.Items.Cast<ListViewItem>().First(i => i.Text == "docs").ImageIndex;
+        int link = _list.Items.Cast<ListViewItem>().First(i => i.Text == "docs.lnk").ImageIndex;
+        int file = _list.Items.Cast<ListViewItem>().First(i => i.Text == "notes.txt").ImageIndex;
+        int secret = _list.Items.Cast<ListViewItem>().First(i => i.Text == "secret.txt").ImageIndex;
+        Assert.Equal(4, new[] { folder, link, file, secret }.Distinct().Count());
+        Assert.Equal(folder, _list.Items.Cast<ListViewItem>().First(i => i.Text == "empty").ImageIndex);
+        Assert.Equal(_list.IconList.IconCount, _list.SmallImageList.Images.Count);
+        Assert.Equal(_list.IconList.IconCount, _list.LargeImageList.Images.Count);
+
+        Select("docs", "notes.txt");
+        Assert.Equal("2 of 5 selected", _status.Text);
+        Select("docs");
+        Assert.Equal("docs", _status.Text);
+        _list.StatusBarFullName = false;
+        Assert.Equal("Ready", _status.Text);
+
+        var registry = new Registry("Zentevo", "ExplorerSettings") { Mode = RegistryMode.Write };
+        bool hidden = true; int sort = (int)FileSortingMode.ByLastChange, caption = (int)ExplorerListViewCaptionMode.Text;
+        registry.Transfer("ShowHiddenFiles", ref hidden, false);
+        registry.Transfer("SortMode", ref sort, 0);
+        registry.Transfer("CaptionMode", ref caption, 0);
+        registry.Mode = RegistryMode.Read;
+        _list.InitControlFromRegistry(registry);
+        _list.DoRefreshAll();
+        Assert.True(_list.ShowHiddenFiles);
+        Assert.Equal(FileSortingMode.ByLastChange, _list.SortMode);
+        Assert.Equal(ExplorerListViewCaptionMode.Text, _list.CaptionMode);
+        Assert.Contains(".hidden", Names());
     }
 }

@@ -43,7 +43,10 @@ static class Ui
         return seen;
     }
 
-    /// <summary>Types the text into the input form's box and clicks its first menu item.</summary>
+    /// <summary>
+    /// Types the text into the input form's box and clicks its first menu item (OK); when that
+    /// leaves the form open, clicks the second (Cancel).
+    /// </summary>
     public static Action<Form> Enter(string text)
     {
         return form =>
@@ -51,6 +54,8 @@ static class Ui
             foreach (Control control in form.Controls)
                 if (control is TextBox) control.Text = text;
             form.Menu.MenuItems[0].PerformClick();
+            if (form.DialogResult == DialogResult.None)
+                form.Menu.MenuItems[1].PerformClick();
         };
     }
 
