@@ -5,7 +5,7 @@ NUGET   := $(or $(NUGET_PACKAGES),$(HOME)/.nuget/packages)
 XUNIT   := $(NUGET)/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 STUBS   := $(patsubst stubs/%.c,stubs/build/lib%.so,$(wildcard stubs/*.c))
 OUTDIRS := tests/bin/$(CONFIG)/net48 002_ZentevoTaxometer/bin/$(CONFIG)/net48 examples/bin/$(CONFIG)/net48
-XRUN    := $(if $(DISPLAY),,xvfb-run -a -s "-screen 0 800x600x24")
+XRUN    := $(if $(DISPLAY),,xvfb-run -a -s "-screen 0 480x640x24")
 export MONO_IOMAP := all
 
 .PHONY: all build stubs test run

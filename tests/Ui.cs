@@ -64,9 +64,9 @@ static class Ui
         return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
     }
 
-    /// <summary>Opens a menu as a click on it does, so its Popup handler runs.</summary>
-    public static void Popup(MenuItem menu)
+    /// <summary>Opens a menu item or context menu as a click does, so its Popup handler runs.</summary>
+    public static void Popup(Menu menu)
     {
-        typeof(MenuItem).GetMethod("OnPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { EventArgs.Empty });
+        menu.GetType().GetMethod("OnPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { EventArgs.Empty });
     }
 }
