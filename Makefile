@@ -8,7 +8,7 @@ OUTDIRS := tests/bin/$(CONFIG)/net48 002_ZentevoTaxometer/bin/$(CONFIG)/net48 ex
 XRUN    := $(if $(DISPLAY),,xvfb-run -a -s "-screen 0 480x640x24")
 export MONO_IOMAP := all
 
-.PHONY: all build stubs test run
+.PHONY: all build stubs test run example
 
 all: build
 
@@ -20,6 +20,7 @@ stubs/build/lib%.so: stubs/%.c $(wildcard stubs/*.h)
 
 build: stubs
 	dotnet build tests/Tests.csproj -c $(CONFIG) -nologo -v q
+	dotnet build examples/Example.csproj -c $(CONFIG) -nologo -v q
 	for d in $(OUTDIRS); do mkdir -p $$d; cp $(STUBS) $$d/ 2>/dev/null || true; done
 
 test: build
@@ -29,3 +30,6 @@ test: build
 
 run: build
 	$(XRUN) mono 002_ZentevoTaxometer/bin/$(CONFIG)/net48/Taxometer.exe
+
+example: build
+	$(XRUN) mono examples/bin/$(CONFIG)/net48/ExplorerExample.exe $(or $(DIR),'\')
