@@ -32,4 +32,4 @@ run: build
 	$(XRUN) mono 002_ZentevoTaxometer/bin/$(CONFIG)/net48/Taxometer.exe
 
 example: build
-	$(XRUN) mono examples/bin/$(CONFIG)/net48/ExplorerExample.exe $(or $(DIR),'\')
+	$(XRUN) mono examples/bin/$(CONFIG)/net48/ExplorerExample.exe '$(or $(DIR),\)'
