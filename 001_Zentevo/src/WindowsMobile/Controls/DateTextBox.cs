@@ -43,8 +43,7 @@ namespace Zentevo.WindowsMobile.Controls
       get
       {
         DateTime date;
-        DateTime.TryParseExact(this.Text.Trim(), DateTimeFormatInfo.CurrentInfo.ShortDatePattern,
-          CultureInfo.CurrentCulture, DateTimeStyles.None, out date);
+        TryGetDate(out date);
         return date.Date;
       }
     }
@@ -56,13 +55,18 @@ namespace Zentevo.WindowsMobile.Controls
 
     #endregion
 
-    #region Private DateTextBox event handler
+    #region Private DateTextBox methods
+
+    private bool TryGetDate(out DateTime date)
+    {
+      return DateTime.TryParseExact(this.Text.Trim(), DateTimeFormatInfo.CurrentInfo.ShortDatePattern,
+        CultureInfo.CurrentCulture, DateTimeStyles.None, out date);
+    }
 
     private void DateTextBox_TextChanged(object sender, EventArgs e)
     {
       DateTime date;
-      _validationError = !DateTime.TryParseExact(this.Text.Trim(), DateTimeFormatInfo.CurrentInfo.ShortDatePattern,
-        CultureInfo.CurrentCulture, DateTimeStyles.None, out date);
+      _validationError = !TryGetDate(out date);
     }
 
     #endregion

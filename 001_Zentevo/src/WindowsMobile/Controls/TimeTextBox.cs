@@ -43,8 +43,7 @@ namespace Zentevo.WindowsMobile.Controls
       get
       {
         DateTime time;
-        DateTime.TryParseExact(this.Text.Trim(), DateTimeFormatInfo.CurrentInfo.ShortTimePattern,
-          CultureInfo.CurrentCulture, DateTimeStyles.None, out time);
+        TryGetTime(out time);
         return time;
       }
     }
@@ -56,13 +55,18 @@ namespace Zentevo.WindowsMobile.Controls
 
     #endregion
 
-    #region Private TimeTextBox event handler
+    #region Private TimeTextBox methods
+
+    private bool TryGetTime(out DateTime time)
+    {
+      return DateTime.TryParseExact(this.Text.Trim(), DateTimeFormatInfo.CurrentInfo.ShortTimePattern,
+        CultureInfo.CurrentCulture, DateTimeStyles.None, out time);
+    }
 
     private void TimeTextBox_TextChanged(object sender, EventArgs e)
     {
       DateTime time;
-      _validationError = !DateTime.TryParseExact(this.Text.Trim(), DateTimeFormatInfo.CurrentInfo.ShortTimePattern,
-        CultureInfo.CurrentCulture, DateTimeStyles.None, out time);
+      _validationError = !TryGetTime(out time);
     }
 
     #endregion
