@@ -12,7 +12,6 @@ class ExplorerExample : Form
 
     ExplorerExample(string start)
     {
-        ClientSize = new System.Drawing.Size(240, 300);
         var status = new StatusBar();
         Controls.Add(_folder);
         Controls.Add(status);
@@ -38,11 +37,18 @@ class ExplorerExample : Form
         Menu.MenuItems.Add(new MenuItem("Done", (s, e) => Close()));
         Menu.MenuItems.Add(actions);
         Menu.MenuItems.Add(new EditMenu(this).MenuItem);
+        // Set once the menu is in, which takes its height from the client area.
+        ClientSize = new System.Drawing.Size(240, 300);
     }
 
     static void Add(MenuItem menu, string text, Action action)
     {
-        menu.MenuItems.Add(new MenuItem(text, (s, e) => action()));
+        menu.MenuItems.Add(new MenuItem(text, (s, e) =>
+        {
+            // The library hands some failures to its caller, e.g. copying a folder.
+            try { action(); }
+            catch (Exception ex) { MessageBox.Show(ex.Message, text); }
+        }));
     }
 
     void GoTo()

@@ -48,6 +48,9 @@ static class Device
         return File.ReadAllText(file);
     }
 
+    /// <summary>close(-1): leaves last error 9 behind, so a later read shows whether a call set its own.</summary>
+    [DllImport("libc", EntryPoint = "close", SetLastError = true)] public static extern int FailClose(int fd);
+
     [DllImport("coredll")] public static extern IntPtr GetFocus();
     [DllImport("coredll")] public static extern int GetWindowLongW(IntPtr window, int index);
     [DllImport("coredll")] public static extern IntPtr SendMessage(IntPtr window, int message, int wParam, int lParam);

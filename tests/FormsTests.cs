@@ -50,6 +50,14 @@ public class FormsTests
         Assert.Contains(lines, l => l.EndsWith(": Etxt = 2"));
         Assert.Contains(lines, l => l.Contains(": dlnk!") && l.EndsWith(" = 3"));
 
+        // A file listed and then deleted: both icon lookups fail and are counted.
+        File.WriteAllText(Path.Combine(folder, "gone.dat"), "g");
+        var gone = new DirectoryInfo(folder).GetFiles("gone.dat")[0];
+        Assert.False(gone.Attributes.HasFlag(FileAttributes.Directory));
+        File.Delete(gone.FullName);
+        Assert.Equal(-1, icons.IndexOf(gone, FileIconIndicators.None));
+        Assert.Equal(2, icons.ErrorCount);
+
         icons.Recycle();
         Assert.Equal(0, icons.IconCount);
         Assert.Empty(small.Images);

@@ -56,6 +56,7 @@ public class NativeHelperTests
                 Assert.Equal(1, Shell.OpenFileItem(@"\Windows\calc.EXE"));
                 Assert.Equal(1, Shell.OpenFileItem(file));
                 Assert.Equal(1, Shell.OpenApplication("tmail.exe", ""));
+                Assert.Equal(0, Shell.OpenApplication("", ""));
             });
             Assert.Contains(@"[device] start \Windows\calc.EXE", log);
             Assert.Contains("[device] start iexplore.exe " + file, log);

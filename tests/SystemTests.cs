@@ -148,7 +148,8 @@ public class SystemTests
         Assert.True(info.Win32Error.IsOk);
         Assert.NotEqual(info.ProcessId, Zentevo.WindowsCE.Process.Create("calc.exe", "").ProcessId);
         Assert.Contains(@"[device] start \Windows\calc.exe -x", log);
-        var failed = Zentevo.WindowsCE.Process.Create("", "");
+        Device.FailClose(-1);
+        var failed = Zentevo.WindowsCE.Process.Create("", "x");
         Assert.False(failed.IsOk);
         Assert.Equal(2, failed.Win32Error.ResultCode);
 

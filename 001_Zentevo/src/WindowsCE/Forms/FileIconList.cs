@@ -384,6 +384,7 @@ namespace Zentevo.WindowsCE.Forms
 				_imageList32x32.Images.Add(fileIcon);
 			}
 
+			_errorcount += error;
 			return (error == 0);
 		}
 		#endregion

@@ -316,7 +316,7 @@ namespace Zentevo.WindowsCE.Runtime
 		internal static extern Boolean WcePlaySoundBytes(byte[] soundData, HInstanceHandle hMod, int flags);
 
 
-		[DllImport("coredll", EntryPoint = "CreateProcess", CharSet=CharSet.Unicode)]
+		[DllImport("coredll", EntryPoint = "CreateProcess", CharSet=CharSet.Unicode, SetLastError = true)]
 		internal static extern bool CreateProcess(string pszImageName, string pszCmdLine, IntPtr psaProcess, IntPtr psaThread, int fInheritHandles, int fdwCreate, IntPtr pvEnvironment, IntPtr pszCurDir, IntPtr psiStartInfo, out ProcessInfo processInformation);
 
 		/// <summary>

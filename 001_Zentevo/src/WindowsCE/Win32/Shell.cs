@@ -44,7 +44,7 @@ namespace Zentevo.WindowsCE.Win32
                 {
                     // Converts the process result to the nonzero/zero convention of the native
                     // path.
-                    return Process.Create("iexplore.exe", fileName) == null ? 0 : 1;
+                    return Process.Create("iexplore.exe", fileName).IsOk ? 1 : 0;
                 }
             }
         }
@@ -66,7 +66,7 @@ namespace Zentevo.WindowsCE.Win32
             }
             else
             { 
-                return Process.Create(executable, parameter) == null ? 0 : 1;
+                return Process.Create(executable, parameter).IsOk ? 1 : 0;
             }
         }
 
