@@ -172,8 +172,16 @@ void *LocalAlloc(uint32_t flags, uint32_t bytes)
     return calloc(1, bytes ? bytes : 1);
 }
 
+/* Memory that the clipboard owns: what SetClipboardData took or GetClipboardData handed out. */
+static void *clipboard_memory;
+
+/* Freeing the clipboard's own memory destroys its text, as it does on the device. */
 void *LocalFree(void *memory)
 {
+    if (memory && memory == clipboard_memory) {
+        clipboard_memory = NULL;
+        clipboard_clear();
+    }
     free(memory);
     return NULL;
 }
@@ -182,6 +190,12 @@ void *LocalFree(void *memory)
 
 #define CF_UNICODETEXT 13
 static int clipboard_open;
+
+static void clipboard_own(void *memory)
+{
+    if (clipboard_memory != memory) free(clipboard_memory);
+    clipboard_memory = memory;
+}
 
 int OpenClipboard(void *owner) { clipboard_open = 1; return 1; }
 
@@ -196,6 +210,7 @@ int EmptyClipboard(void)
 {
     if (!clipboard_open) return 0;
     clipboard_clear();
+    clipboard_own(NULL);
     return 1;
 }
 
@@ -216,6 +231,7 @@ void *GetClipboardData(int format)
     wchar16 *copy = LocalAlloc(0x40, (uint32_t)(n + 1) * 2);
     memcpy(copy, text, n * 2);
     free(text);
+    clipboard_own(copy);
     return copy;
 }
 
@@ -223,6 +239,7 @@ void *SetClipboardData(int format, void *memory)
 {
     if (format != CF_UNICODETEXT || !clipboard_open || !memory) return NULL;
     clipboard_set(memory);
+    clipboard_own(memory);
     return memory;
 }
 
@@ -390,6 +407,13 @@ int CreateProcess(const wchar16 *image, const wchar16 *commandLine, void *psaPro
     info->threadId = next_process + 2;
     info->process = (void *)(intptr_t)info->processId;
     info->thread = (void *)(intptr_t)info->threadId;
+    return 1;
+}
+
+/* The handles that CreateProcess hands out are its ids, so only 0 is no handle. */
+int CloseHandle(void *handle)
+{
+    if (!handle) { errno = ERROR_INVALID_HANDLE; return 0; }
     return 1;
 }
 
@@ -563,7 +587,8 @@ int DeleteObject(void *object)
 int GetDeviceCaps(void *dc, int index)
 {
     if (!dc_of(dc)) { errno = ERROR_INVALID_HANDLE; return 0; }
-    return index == 12 ? 16 : 0; /* BITSPIXEL */
+    const char *bits = getenv("ZENTEVO_BITS_PER_PIXEL");
+    return index == 12 ? (bits ? atoi(bits) : 16) : 0; /* BITSPIXEL */
 }
 
 void *CreateDIBSection(void *dc, const uint8_t *header, uint32_t usage, void **bits, void *section,

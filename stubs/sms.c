@@ -35,6 +35,7 @@ int SmsSendMessage(int handle, const uint8_t *smsc, const uint8_t *destination, 
     if (addressType < 0 || addressType > 6 || dataSize < 0) return E_INVALIDARG;
     wchar16 number[129] = {0};
     memcpy(number, destination + 4, 256);
+    if (!number[0]) return E_INVALIDARG; /* no recipient */
     wchar16 *text = calloc(dataSize / 2 + 1, 2);
     if (data) memcpy(text, data, dataSize / 2 * 2);
     char *n = u16_to_utf8(number), *t = u16_to_utf8(text);

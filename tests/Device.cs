@@ -51,6 +51,18 @@ static class Device
     /// <summary>close(-1): leaves last error 9 behind, so a later read shows whether a call set its own.</summary>
     [DllImport("libc", EntryPoint = "close", SetLastError = true)] public static extern int FailClose(int fd);
 
+    [DllImport("coredll", CharSet = CharSet.Unicode)] static extern int RegOpenKeyExW(uint key, string subKey, int options, int sam, out int result);
+    [DllImport("coredll")] static extern int RegCloseKey(uint key);
+
+    /// <summary>The handle the next registry open gets; it grows while a key is left open.</summary>
+    public static int NextRegistryHandle()
+    {
+        int handle;
+        RegOpenKeyExW(0x80000001, "", 0, 0, out handle);
+        RegCloseKey((uint)handle);
+        return handle;
+    }
+
     [DllImport("coredll")] public static extern IntPtr GetFocus();
     [DllImport("coredll")] public static extern int GetWindowLongW(IntPtr window, int index);
     [DllImport("coredll")] public static extern IntPtr SendMessage(IntPtr window, int message, int wParam, int lParam);

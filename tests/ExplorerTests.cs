@@ -68,6 +68,9 @@ public class ExplorerTests : IDisposable
         long sum = new DirectoryInfo(_root.Replace('\\', '/')).GetFiles().Sum(f => f.Length);
         Assert.Equal("3 File(s)  2 Dir(s)  " + Zentevo.Text.StringSizeInfo.Byte(sum), _status.Text);
         Assert.Equal(_root, _form.Text);
+        Assert.False(_list.IsCurrentItemDirectory);
+        Assert.True(_list.IsCurrentItemFile);
+        Assert.False(_list.IsCurrentItemShortcut);
 
         _list.DoItemAction("docs", true);
         Assert.Equal(_root + @"\docs", _list.CurrentDirectory);
@@ -128,7 +131,8 @@ public class ExplorerTests : IDisposable
         Assert.True(File.Exists(Local("docs/notes.txt")));
         Assert.False(File.Exists(Local("notes.txt")));
 
-        _list.InternalClipboardStore = _root + @"\docs\a.txt";
+        Select("a.txt");
+        _list.DoCopyToClipboard(false);
         boxes = Ui.Answer(DialogResult.No, () => _list.DoPasteFileOrDirectory());
         Assert.Equal(new[] { "Error: Source and destination are the same!", "Paste Operation: There was an error with 'a.txt'.\r\nYes = Ignore\r\nNo = Ignore and continue without further warnings\r\nCancel = Stop pasting file(s)" }, boxes);
 
@@ -197,6 +201,7 @@ public class ExplorerTests : IDisposable
         Assert.Equal("+", _list.Items.Cast<ListViewItem>().First(i => i.Text == "secret.txt").SubItems[1].Text);
         _list.ShowAttributeColumn = false;
         Assert.Equal(3, _list.Columns.Count);
+        Assert.Equal(3, _list.Items[0].SubItems.Count);
 
         _list.CaptionMode = ExplorerListViewCaptionMode.TextPlusDir;
         Assert.Equal("Files-" + _root, _form.Text);
@@ -208,6 +213,9 @@ public class ExplorerTests : IDisposable
 
         Assert.Equal(new[] { _root, _root + @"\docs" }, _history.Items.Cast<string>().ToArray());
         Assert.Equal(2, _list.HistoryCount);
+        _list.HistoryRemove(false);
+        Assert.Equal(new[] { _root, @"\" }, _history.Items.Cast<string>().ToArray());
+        _history.Text = _root + @"\typed";
         _list.HistoryRemove(false);
         Assert.Equal(new[] { _root, @"\" }, _history.Items.Cast<string>().ToArray());
         _list.HistoryRemove(true);

@@ -83,6 +83,12 @@ public class FormsTests
                 seen = Ui.Answer(DialogResult.Cancel, () => Assert.Equal(DialogResult.Cancel, Dialog.Show(parent, plain)));
                 Assert.Equal(new[] { "Plain: " }, seen);
             }
+            using (var panel = new Panel())
+            using (var inPanel = new Form { Text = "In panel" })
+            {
+                parent.Controls.Add(panel);
+                Ui.Answer(DialogResult.OK, () => Assert.Equal(DialogResult.OK, Dialog.Show(panel, inPanel)));
+            }
             Dialog.Activate(parent);
             Dialog.Activate(null);
         }

@@ -23,7 +23,7 @@ public class NativeHelperTests
         Assert.Null(Zentevo.WindowsCE.Clipboard.Get());
         Assert.Equal(0, Zentevo.WindowsCE.Clipboard.Put("first line\nsecond"));
         Assert.Equal(1, Zentevo.WindowsCE.Clipboard.IsText());
-        Assert.Equal("first line", Zentevo.WindowsCE.Clipboard.Get());
+        Assert.Equal("first line\nsecond", Zentevo.WindowsCE.Clipboard.Get());
         Assert.Equal("first line\nsecond", TextClipboard.Get());
     }
 
@@ -120,6 +120,7 @@ public class NativeHelperTests
         Assert.Contains("[device] sms +431234: Grüße", log);
         Assert.Contains("[device] sms 01234: Taxi bitte", log);
         Assert.NotEqual(0, Phone.SimpleCall("", false, null));
+        Assert.NotEqual(0, Sms.SimpleSend("", "nobody"));
     }
 
     [Fact]

@@ -16,11 +16,12 @@ public class RegistryTests
     [Fact]
     public void L3_TransferWritesThenReadsEveryType()
     {
+        int handle = Device.NextRegistryHandle();
         foreach (RegistryHiveKey hive in Enum.GetValues(typeof(RegistryHiveKey)))
             foreach (string section in new[] { null, "Section " + hive })
             {
                 Registry writer = Open(hive, section, RegistryMode.Write);
-                string text = "text " + hive; int number = -42; bool flag = true;
+                string text = "text € " + hive; int number = -42; bool flag = true;
                 Color colour = Color.FromArgb(10, 20, 30); string[] list = { "a", "b c" };
                 writer.Transfer("Text", ref text, "unused");
                 writer.Transfer("Number", ref number, 0);
@@ -36,12 +37,13 @@ public class RegistryTests
                 reader.Transfer("Flag", ref flag2, false);
                 reader.Transfer("Colour", ref colour2, Color.Black);
                 reader.Transfer("List", ref list2, new string[0]);
-                Assert.Equal("text " + hive, text2);
+                Assert.Equal("text € " + hive, text2);
                 Assert.Equal(-42, number2);
                 Assert.True(flag2);
                 Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), colour2.ToArgb());
                 Assert.Equal(new[] { "a", "b c" }, list2);
             }
+        Assert.Equal(handle, Device.NextRegistryHandle());
     }
 
     [Fact]

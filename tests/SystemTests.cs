@@ -82,6 +82,7 @@ public class SystemTests
         TextClipboard.Put("Grüß Gott");
         Assert.True(TextClipboard.IsText());
         Assert.Equal("Grüß Gott", TextClipboard.Get());
+        Assert.Equal("Grüß Gott", TextClipboard.Get());
         TextClipboard.Clear();
         Assert.False(TextClipboard.IsText());
         Assert.Equal("", TextClipboard.Get());
@@ -104,6 +105,9 @@ public class SystemTests
         Assert.Equal("Unknown", Core.GetCompactFrameworkReleaseDate("9.9"));
         Assert.Matches(@"^\d+x\d+ \((Landscape|Portrait|Square)\)$", Core.DisplayInformation);
         Assert.Equal(65536, Core.DisplayColors);
+        Environment.SetEnvironmentVariable("ZENTEVO_BITS_PER_PIXEL", "32");
+        Assert.Equal(16777216, Core.DisplayColors);
+        Environment.SetEnvironmentVariable("ZENTEVO_BITS_PER_PIXEL", null);
 
         DeviceId.DeviceIdFileName = Path.Combine(Device.NewFolder("id"), "hfrmdevid.dat");
         var id = new DeviceId();

@@ -15,6 +15,7 @@ public class TextAndPathTests
         Assert.True(StringUtility.StartsWith("Zentevo", "Zen"));
         Assert.False(StringUtility.StartsWith("Zentevo", ""));
         Assert.Equal("a\nb", StringUtility.BackslashUndoEscape(StringUtility.BackslashEscape("a\nb")));
+        Assert.Equal(@"C:\temp\new", StringUtility.BackslashUndoEscape(StringUtility.BackslashEscape(@"C:\temp\new")));
         Assert.Equal("1 KB", StringSizeInfo.Kilobyte(5));
         Assert.Equal("1 byte", StringSizeInfo.Byte(1));
         Assert.Equal(1, Zentevo.Convert.ToInt32("true"));
@@ -41,6 +42,7 @@ public class TextAndPathTests
     {
         Assert.Equal(@"\a\b\c", Zentevo.IO.Directory.ChangeTo(@"\a\b", "c"));
         Assert.Equal(@"\a", Zentevo.IO.Directory.ChangeTo(@"\a\b", ".."));
+        Assert.Equal(@"\a", Zentevo.IO.Directory.ChangeTo(@"\a\b\", ".."));
         Assert.Equal(@"\a\b", Zentevo.IO.Directory.AdjustPath("a//b/"));
         Assert.Equal("http://host/x/", Zentevo.IO.Directory.Combine("http:", "host", "/x"));
 

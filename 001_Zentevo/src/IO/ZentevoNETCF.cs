@@ -18,9 +18,9 @@ namespace Zentevo.IO {
 
     public static string ChangeTo(string currentDirectory, string changeToDirectory) {
       // Both '\' and '/' split the path, and empty segments are dropped, so "\a//b\" and "/a/b"
-      // are treated the same.
+      // are treated the same. Trailing separators are trimmed first, so going up drops the last name.
       string current= currentDirectory;
-      string[] parts= current.Split('\\', '/');
+      string[] parts= current.TrimEnd('\\', '/').Split('\\', '/');
       string newPath= string.Empty;
       // Going up drops the last segment. At the root, or with only one segment, the result is "\"
       // and never an empty string.

@@ -185,13 +185,14 @@ namespace Zentevo.Text
 
     public static string BackslashUndoEscape(string text)
     {
+      // Escaped backslashes are set aside first, so an input of \\t stays a backslash and a 't'
+      // and is not read as a tab.
+      text= text.Replace(@"\\", "\uFFFF");
       text= text.Replace(@"\t", "\t");
       text= text.Replace(@"\n", "\n");
       text= text.Replace(@"\r", "\r");
-      // Replaces run in order, so an escaped backslash followed by 't' (an input of \\t) is read
-      // as a tab before \\ is restored. The round trip is not exact for such text.
       text= text.Replace(@"\" + "\"", "\"");
-      text= text.Replace(@"\\", @"\");
+      text= text.Replace("\uFFFF", @"\");
 
       return text;
     }

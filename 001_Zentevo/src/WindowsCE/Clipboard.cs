@@ -50,14 +50,14 @@ namespace Zentevo.WindowsCE
             string clipboardFile = @"\Windows\Zentevo4cf.clp";
 
             System.IO.StreamReader sr = new System.IO.StreamReader(clipboardFile, Encoding.Default);
-            // Only the first line is read, so multi-line clipboard text is returned truncated.
-            string text = sr.ReadLine();
+            // The whole file is read, so multi-line clipboard text is returned complete.
+            string text = sr.ReadToEnd();
             sr.Close();
 
             // Deleted after reading so a later call cannot pick up stale text.
             System.IO.File.Delete(clipboardFile);
 
-            // An empty or missing first line is normalised to string.Empty.
+            // An empty text is normalised to string.Empty.
             return Zentevo.Text.StringUtility.IsNullOrEmpty(text) ? string.Empty : text;
         }
     }

@@ -101,8 +101,8 @@ namespace Zentevo.WindowsCE
                 NativeMethods.ReleaseDeviceContext(IntPtr.Zero, dc);
 
                 // Colours are 2 raised to the bits per pixel: 16 bits gives 65536, 24 bits gives
-                // 16777216.
-                return (int)Math.Pow(2.0, bitsPerPixel);
+                // 16777216. 32 bits hold 24 bits of colour, so they give 16777216 as well.
+                return (int)Math.Pow(2.0, Math.Min(bitsPerPixel, 24));
             }
         }
 

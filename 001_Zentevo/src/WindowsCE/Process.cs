@@ -39,6 +39,13 @@ namespace Zentevo.WindowsCE
 			// The last error is captured only on failure; on success the result carries 0.
 			int win32Error = (success == false) ? HResult.LastError : 0; 
 
+			// Only the IDs are handed on, so the handles that the call opened are closed here.
+			if (success)
+			{
+				NativeMethods.CloseHandle(processInfo.ProcessHandle);
+				NativeMethods.CloseHandle(processInfo.ThreadHandle);
+			}
+
 			return new ProcessInformation(new HResult(win32Error), processInfo.ProcessId, processInfo.ThreadId);
 		}
 

@@ -37,9 +37,11 @@ namespace Zentevo.WindowsCE
           return;
 
 				Runtime.NativeMethods.EmptyClipboard();
-				Runtime.NativeMethods.SetClipboardData(UnicodeText, textPointer);
+				IntPtr stored = Runtime.NativeMethods.SetClipboardData(UnicodeText, textPointer);
 				Runtime.NativeMethods.CloseClipboard();
-				Runtime.NativeMethods.LocalFree(textPointer);
+				// Once stored, the memory belongs to the clipboard; it is freed only when storing failed.
+				if (stored == IntPtr.Zero)
+					Runtime.NativeMethods.LocalFree(textPointer);
       }
     }
 
@@ -58,7 +60,8 @@ namespace Zentevo.WindowsCE
     public static string Get()
     {
       // Returns an empty string when the clipboard cannot be opened or holds no Unicode text. The
-      // text is copied into a managed string before the clipboard is closed.
+      // text is copied into a managed string before the clipboard is closed; the clipboard keeps
+      // its own memory.
       if (Runtime.NativeMethods.OpenClipboard(IntPtr.Zero) == true)
       {
 				IntPtr textPointer = Runtime.NativeMethods.GetClipboardData(UnicodeText);
@@ -72,7 +75,6 @@ namespace Zentevo.WindowsCE
         string clipboardText = Marshal.PtrToStringUni(textPointer);
 
 				Runtime.NativeMethods.CloseClipboard();
-				Runtime.NativeMethods.LocalFree(textPointer);
 
         return clipboardText;
       }

@@ -108,9 +108,8 @@ public sealed class Dialog
         // null by the time it returns.
         dlgResult = form.ShowDialog();
 
-        // These casts need tlc and parent to be Form instances. Any other control type throws
-        // InvalidCastException.
-        _topForm = (Form)tlc;
+        // tlc is the parent's form, or null when the parent has none.
+        _topForm = tlc as Form;
         // Unsubscribing with a new delegate works because delegates to the same static method
         // compare equal.
         form.Activated -= new EventHandler(Form_Activated);
@@ -120,8 +119,9 @@ public sealed class Dialog
         if (tlc is not null)
             tlc.Text = caption;
 
-        // activate parent window after all other dialogs are closed
-        Activate((Form)parent);
+        // activate parent window after all other dialogs are closed; a control that is not a form
+        // brings its form forward
+        Activate((parent as Form) ?? (tlc as Form));
         return (dlgResult);
     }
 

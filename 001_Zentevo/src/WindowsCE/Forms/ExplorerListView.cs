@@ -386,7 +386,7 @@ namespace Zentevo.WindowsCE.Forms
 			if (StringUtility.IsNullOrEmpty(clipboardContent)) return;
 
 			SetStatusBarText("Paste '" + Zentevo.WindowsCE.IO.File.GetNameWithoutPath(clipboardContent) + "'...");
-			DoPasteFileOrDirectory(clipboardContent, true);
+			if (DoPasteFileOrDirectory(clipboardContent, true)) EndCutOperation();
 		}
 		#endregion
 
@@ -403,6 +403,7 @@ namespace Zentevo.WindowsCE.Forms
 			clipboardContent = clipboardContent.Replace("\r\n", "\n");
 			string[] fileOrDirectoryNames = clipboardContent.TrimEnd('\n').Split('\n');
 			bool showerr = true;
+			bool pasted = false;
 			int count = 0;
 
 			foreach (string fileOrDirectoryName in fileOrDirectoryNames)
@@ -410,7 +411,8 @@ namespace Zentevo.WindowsCE.Forms
 				string messageText = string.Format(CultureInfo.CurrentUICulture, "Paste ({0}/{1}) '" + Zentevo.WindowsCE.IO.File.GetNameWithoutPath(fileOrDirectoryName) + "'...", ++count, fileOrDirectoryNames.Length);
 				SetStatusBarText(messageText);
 
-				if (DoPasteFileOrDirectory(fileOrDirectoryName, showerr) == false)
+				if (DoPasteFileOrDirectory(fileOrDirectoryName, showerr)) pasted = true;
+				else
 				{
 					// Once the user picks No, showerr stays false and further failures are skipped
 					// silently; Cancel stops the remaining items.
@@ -422,6 +424,18 @@ namespace Zentevo.WindowsCE.Forms
 					}
 				}
 			}
+
+			if (pasted) EndCutOperation();
+		}
+
+		/// <summary>
+		/// Once cut items have been moved, the clipboard is cleared and the next paste copies again.
+		/// </summary>
+		private void EndCutOperation()
+		{
+			if (!_cutOpteration) return;
+			DoResetClipboard();
+			_cutOpteration = false;
 		}
 		#endregion
 

@@ -159,10 +159,12 @@ public abstract class ExplorerListViewBase : ListView
         }
         set
         {
-            // Removing the column does not refill the list. Items keep their old subitems until
-            // the next fill.
+            // Removing the column refills the list, so the rows lose their attribute subitem.
             if (!value && this.ShowAttributeColumn)
+            {
                 this.Columns.Remove(_columnAttr);
+                this.FillListView();
+            }
             else if (value && !this.ShowAttributeColumn)
             {
                 string
@@ -417,6 +419,9 @@ public abstract class ExplorerListViewBase : ListView
             DirectoryInfo
             d;
 
+            // Without a single selected item there is no path, and no directory.
+            if (StringUtility.IsNullOrEmpty(this.CurrentItem))
+                return (false);
             d = new DirectoryInfo(this.CurrentItem);
             return (d.Exists);
         }
@@ -440,7 +445,7 @@ public abstract class ExplorerListViewBase : ListView
     {
         get
         {
-            if (this.IsCurrentItemDirectory)
+            if (this.IsCurrentItemDirectory || StringUtility.IsNullOrEmpty(this.CurrentItem))
                 return (false);
             else
             {
@@ -617,8 +622,8 @@ public abstract class ExplorerListViewBase : ListView
         }
         else if (_comboBox.Text != @"\")
         {
-            // If the combo text is not in the list, IndexOf returns -1 and RemoveAt throws.
-            _comboBox.Items.RemoveAt(_comboBox.Items.IndexOf(_comboBox.Text));
+            // A combo text that is not in the list, such as a typed path, removes nothing.
+            _comboBox.Items.Remove(_comboBox.Text);
             this.CurrentDirectory = @"\";
         }
     }

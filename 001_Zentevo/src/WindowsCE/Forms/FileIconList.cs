@@ -133,7 +133,10 @@ namespace Zentevo.WindowsCE.Forms
 
 			if (((int)fileSystemInfo.Attributes & (int)FileAttributes.Directory) != 0)
 			{
-				k = ((indicators & FileIconIndicators.Shortcut) != 0 ? 'd' : 'D');
+				if ((indicators & FileIconIndicators.Shortcut) != 0)
+					k = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'c' : 'd');
+				else
+					k = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'C' : 'D');
 			}
 			else
 			{
@@ -349,8 +352,8 @@ namespace Zentevo.WindowsCE.Forms
 				NativeMethods.ShellGetFileInfoFlags.Icon | NativeMethods.ShellGetFileInfoFlags.SmallIcon
 				);
 
-			// One size failing still lets the other size be added, which can leave the two image
-			// lists out of step.
+			// One size failing still lets the other size be added; that image is taken out again
+			// below, so both lists keep one image per index.
 			if (rslt == 0)
 			{
 				error++;
@@ -382,6 +385,12 @@ namespace Zentevo.WindowsCE.Forms
 				Icon fileIcon = new Icon(new MemoryStream(HICON2Icon.GetIcon(hlist, true, handles32x32)));
 				NativeMethods.DestroyIcon(hlist);
 				_imageList32x32.Images.Add(fileIcon);
+			}
+
+			if (error == 1)
+			{
+				if (_imageList16x16.Images.Count > _iconcount) _imageList16x16.Images.RemoveAt(_iconcount);
+				if (_imageList32x32.Images.Count > _iconcount) _imageList32x32.Images.RemoveAt(_iconcount);
 			}
 
 			_errorcount += error;

@@ -7,7 +7,7 @@ namespace Zentevo.WindowsCE.Forms
 	public sealed class FormUtility
 	{
 		#region functions
-		private const int SM_CXHSCROLL = 21;
+		private const int SM_CXVSCROLL = 2;
 
 		private FormUtility() {}
 		#endregion
@@ -31,7 +31,7 @@ namespace Zentevo.WindowsCE.Forms
 		#region Position calculation for the controls/objects
 		public static void CalculateVerticalScrollBar(Rectangle baseRect, VScrollBar verticalScrollBar)
 		{
-			if (Core.Platform == PlatformType.WindowsCENet) verticalScrollBar.Width = NativeMethods.GetSystemMetrics(SM_CXHSCROLL);
+			if (Core.Platform == PlatformType.WindowsCENet) verticalScrollBar.Width = NativeMethods.GetSystemMetrics(SM_CXVSCROLL);
 			// The +1 makes the bar's right edge coincide with baseRect.Right inclusive.
 			verticalScrollBar.Left = baseRect.Right - verticalScrollBar.Width + 1;
 			verticalScrollBar.Top = baseRect.Top;

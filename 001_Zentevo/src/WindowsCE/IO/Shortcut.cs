@@ -56,7 +56,7 @@ namespace Zentevo.WindowsCE.IO
 						int last = line.LastIndexOf( '"' );
 						// Takes text between the first and last quote; a single quote yields an
 						// empty target.
-						line = line.Substring( first + 1, last - first - 1 );
+						line = ( last > first ) ? line.Substring( first + 1, last - first - 1 ) : string.Empty;
 					}
 					else
 					{

@@ -319,6 +319,9 @@ namespace Zentevo.WindowsCE.Runtime
 		[DllImport("coredll", EntryPoint = "CreateProcess", CharSet=CharSet.Unicode, SetLastError = true)]
 		internal static extern bool CreateProcess(string pszImageName, string pszCmdLine, IntPtr psaProcess, IntPtr psaThread, int fInheritHandles, int fdwCreate, IntPtr pvEnvironment, IntPtr pszCurDir, IntPtr psiStartInfo, out ProcessInfo processInformation);
 
+		[DllImport("coredll", EntryPoint = "CloseHandle")]
+		internal static extern bool CloseHandle(IntPtr handle);
+
 		/// <summary>
 		/// SetLastError is on, so HResult.LastError can read the failure cause after a false
 		/// return.

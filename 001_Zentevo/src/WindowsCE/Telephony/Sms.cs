@@ -65,11 +65,12 @@ namespace Zentevo.WindowsCE.Telephony
 			returnValue = NativeMethods.SmsSendMessage(handle, null, addressData, null, buffer, buffer.Length, returnSome, returnSome.Size,NativeMethods.SmsDataEncoding.Optimal, 0, out messageId);
 			Logger.WriteLineIf((returnValue != 0), "NativeMethods.SmsSendMessage() returned: {0}", returnValue);
 
-			// The handle is closed whatever the send result was.
-			returnValue = NativeMethods.SmsClose(handle);
-			Logger.WriteLineIf((returnValue != 0), "NativeMethods.SmsClose() returned: {0}", returnValue);
+			// The handle is closed whatever the send result was; a send error is returned before a
+			// close error.
+			int closeValue = NativeMethods.SmsClose(handle);
+			Logger.WriteLineIf((closeValue != 0), "NativeMethods.SmsClose() returned: {0}", closeValue);
 
-			return returnValue;
+			return (returnValue != 0) ? returnValue : closeValue;
 		}
 
 		#endregion Methods

@@ -232,20 +232,27 @@ namespace Zentevo.WindowsCE.Win32
 					return;
 				}
 			}
-			if ((_mode == RegistryMode.Read))
+			try
 			{
-				theValue = key.GetValue(name, defaultValue);
+				if ((_mode == RegistryMode.Read))
+				{
+					theValue = key.GetValue(name, defaultValue);
+				}
+				else if (type == System.Type.GetType("System.Int32"))
+				{
+					key.SetValue(name, Convert.ToInt32(theValue));
+				}
+				else
+				{
+					key.SetValue(name, theValue);
+				}
 			}
-			else if (type == System.Type.GetType("System.Int32"))
+			finally
 			{
-				key.SetValue(name, Convert.ToInt32(theValue));
+				// Closing releases the native handle that was opened or created above, also when
+				// the value could not be read or written.
+				key.Close();
 			}
-			else
-			{
-				key.SetValue(name, theValue);
-			}
-			// Closing releases the native handle that was opened or created above.
-			key.Close();
 		}
 
 		#region Nested Types
@@ -334,8 +341,10 @@ namespace Zentevo.WindowsCE.Win32
 				subKeyWithNulls[subkeyLength + 1] = '\0';
 
 				int r = NativeMethods.RegCreateKeyEx(_hrootkey, subKeyWithNulls, 0, string.Empty, 0, 0, ref securityAttributes, ref _hkey, ref disp);  
-				// On success the key is opened again, and the returned object holds the handle
-				// from that open.
+				// On success the created handle is closed and the key is opened again; the returned
+				// object holds the handle from that open.
+				if (r == 0)
+					NativeMethods.RegCloseKey((uint) _hkey);
 				return (r == 0) ? OpenSubKey(subkey, true) : null;
 			}
 
@@ -385,16 +394,17 @@ namespace Zentevo.WindowsCE.Win32
 					else if ((lpType == NativeMethods.RegistryValueType.StringZero) || (lpType == NativeMethods.RegistryValueType.StringZeroExpandable))
 					{
 						string localString = string.Empty;
-						// Zero bytes are skipped and every other byte becomes one char.
-						for(int count=0; count<cbData; count++)
+						// Each pair of bytes is one UTF-16 char, low byte first; zero chars such as the
+						// terminator are skipped.
+						for(int count=0; count+1<cbData; count+=2)
 						{
-							if (lpData[count] ==  0)
+							if ((lpData[count] | lpData[count+1]) ==  0)
 							{
 								continue;
 							}
 							else
 							{
-								char localChar = Convert.ToChar(lpData[count]);
+								char localChar = Convert.ToChar(lpData[count] | (lpData[count+1] << 8));
 								localString = localString + localChar;
 							}
 						}

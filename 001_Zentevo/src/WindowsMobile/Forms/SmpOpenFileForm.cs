@@ -203,6 +203,11 @@ namespace Zentevo.WindowsMobile.Forms
 	                this.FolderComboBox.Focus ();
                 }
         	}
+            else {
+                // Any other key starts the count for the first and last item again.
+                this._firstItemClickCount = 0;
+                this._lastItemClickCount = 0;
+            }
         }
 
         #endregion
