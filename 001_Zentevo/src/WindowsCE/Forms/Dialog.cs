@@ -67,10 +67,8 @@ public sealed class Dialog
     private static DialogResult ShowWindowsMobileOptimized(Control parent, Form form, string captionFormat, bool setCaption)
     {
         Control tlc;
-        string
-
         // save the text to restore it later, keep the text null for topmost controls
-        caption;
+        string caption;
 
         // If parent has no top-level control, the caption is empty and no caption is cleared or
         // restored.
@@ -80,10 +78,8 @@ public sealed class Dialog
         // maybe set text of dialog with the text of parents top level control w/o button control
         if (setCaption)
         {
-            string
-    
- // temp. text
-            newCap;
+            // temp. text
+            string newCap;
             
             // If captionFormat is given, {0} is replaced with the parent caption. For example
             // "Open - {0}" with caption "Notes" gives "Open - Notes".
@@ -101,8 +97,7 @@ public sealed class Dialog
         // Form_Activated hands focus back to this form whenever some other form raises Activated.
         _topForm = form;
 
-        DialogResult
-        dlgResult;
+        DialogResult dlgResult;
 
         // This call blocks until the dialog is closed. Form_Closed has already set _topForm to
         // null by the time it returns.
@@ -142,7 +137,7 @@ public sealed class Dialog
     private static void Form_Activated(object sender, EventArgs e)
     {
         // if the windows lost the focus, give it back
-        if (_topForm != null && sender != (object)_topForm)
+        if (_topForm != null && sender != _topForm)
             Activate(_topForm);
     }
 

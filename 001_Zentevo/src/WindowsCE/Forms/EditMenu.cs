@@ -9,11 +9,11 @@ using System.Windows.Forms;
 /// </summary>
 public class EditMenu : IDisposable
 {
-    private readonly Form
     // parent form of menu
+    private readonly Form
     _form;
+    // if menu is disposed
     private bool
-    //if menu is disposed
     _disposed;
     private readonly MenuItem
     _menuItemEdit = new MenuItem(),
