@@ -139,10 +139,10 @@ namespace Zentevo.WindowsCE.Forms
 					{
 						// the attribute column contains attributes for 'readonly', 'hidden', 'archiv', 'system' and 'encrypted'
 						string attributes = string.Empty;
-						attributes += (((int)fileInfo.Attributes & (int)FileAttributes.ReadOnly) != 0 ? "r" : string.Empty);
-						attributes += (((int)fileInfo.Attributes & (int)FileAttributes.Hidden) != 0 ? "h" : string.Empty);
-						attributes += (((int)fileInfo.Attributes & (int)FileAttributes.Archive) != 0 ? "a" : string.Empty);
-						attributes += (((int)fileInfo.Attributes & (int)FileAttributes.System) != 0 ? "s" : string.Empty);
+						attributes += ((fileInfo.Attributes & FileAttributes.ReadOnly) != 0 ? "r" : string.Empty);
+						attributes += ((fileInfo.Attributes & FileAttributes.Hidden) != 0 ? "h" : string.Empty);
+						attributes += ((fileInfo.Attributes & FileAttributes.Archive) != 0 ? "a" : string.Empty);
+						attributes += ((fileInfo.Attributes & FileAttributes.System) != 0 ? "s" : string.Empty);
 						attributes += (ccrryyppttoo ? "+" : string.Empty);
 						item.SubItems[sub++].Text = attributes;
 					}

@@ -853,10 +853,10 @@ public abstract class ExplorerListViewBase : ListView
                     attributeColumn = string.Empty;
                     // Attribute letters come in the fixed order r, h, a, s, followed by + for
                     // encrypted. For example a read-only, archived, encrypted file shows "ra+".
-                    attributeColumn += (((int)dirOrFile.Attributes & (int)FileAttributes.ReadOnly) != 0) ? "r" : string.Empty;
-                    attributeColumn += (((int)dirOrFile.Attributes & (int)FileAttributes.Hidden) != 0) ? "h" : string.Empty;
-                    attributeColumn += (((int)dirOrFile.Attributes & (int)FileAttributes.Archive) != 0) ? "a" : string.Empty;
-                    attributeColumn += (((int)dirOrFile.Attributes & (int)FileAttributes.System) != 0) ? "s" : string.Empty;
+                    attributeColumn += ((dirOrFile.Attributes & FileAttributes.ReadOnly) != 0) ? "r" : string.Empty;
+                    attributeColumn += ((dirOrFile.Attributes & FileAttributes.Hidden) != 0) ? "h" : string.Empty;
+                    attributeColumn += ((dirOrFile.Attributes & FileAttributes.Archive) != 0) ? "a" : string.Empty;
+                    attributeColumn += ((dirOrFile.Attributes & FileAttributes.System) != 0) ? "s" : string.Empty;
                     attributeColumn += isEncrypted ? "+" : string.Empty;
                     // The number of subitems must match the columns: four with the attribute
                     // column, three without.

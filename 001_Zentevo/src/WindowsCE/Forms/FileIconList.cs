@@ -100,7 +100,7 @@ namespace Zentevo.WindowsCE.Forms
 			if (_hashTable.ContainsKey(hashKey)) return (int)_hashTable[hashKey];
 
 			bool rslt;
-			if (((int)fileSystemInfo.Attributes & (int)FileAttributes.Directory) != 0)
+			if ((fileSystemInfo.Attributes & FileAttributes.Directory) != 0)
 				rslt = AddFolderIcon(indicators);
 			else
 				rslt = AddFileIcon(fileSystemInfo.FullName, indicators);
@@ -131,7 +131,7 @@ namespace Zentevo.WindowsCE.Forms
 			StringBuilder sb = new StringBuilder(fileInformation);
 			char k;
 
-			if (((int)fileSystemInfo.Attributes & (int)FileAttributes.Directory) != 0)
+			if ((fileSystemInfo.Attributes & FileAttributes.Directory) != 0)
 			{
 				if ((indicators & FileIconIndicators.Shortcut) != 0)
 					k = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'c' : 'd');

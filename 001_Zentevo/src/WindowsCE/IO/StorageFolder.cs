@@ -63,7 +63,7 @@ namespace Zentevo.WindowsCE.IO
 			DirectoryInfo rootDir = new DirectoryInfo( @"\" );
 			foreach( DirectoryInfo d in rootDir.GetDirectories() )
 			{
-				if( ((int)d.Attributes & (int)StorageFolder.StorageCardFileAttribute) == (int)StorageFolder.StorageCardFileAttribute )
+				if( (d.Attributes & StorageFolder.StorageCardFileAttribute) == StorageFolder.StorageCardFileAttribute )
 					listStorageCardNames.Add( d.Name );
 			}
 
