@@ -102,7 +102,7 @@ namespace Zentevo.WindowsCE.Win32
 		{
 			object value = theValue;
 			object defValue = defaultValue;
-			Transfer(name, ref value, defValue, System.Type.GetType("System.String", true));
+			Transfer(name, ref value, defValue, typeof(string));
 			theValue = (string) value;
 		}
 
@@ -110,7 +110,7 @@ namespace Zentevo.WindowsCE.Win32
 		{
 			object value = theValue;
 			object defValue = defaultValue;
-			Transfer(name, ref value, defValue, System.Type.GetType("System.Int32", true));
+			Transfer(name, ref value, defValue, typeof(int));
 			theValue = Convert.ToInt32(value);
 		}
 
@@ -121,7 +121,7 @@ namespace Zentevo.WindowsCE.Win32
 		{
 			object value = theValue;
 			object defValue = defaultValue;
-			Transfer(name, ref value, defValue, System.Type.GetType("System.Int32", true));
+			Transfer(name, ref value, defValue, typeof(int));
 			theValue = Convert.ToBoolean(value, CultureInfo.InvariantCulture);
 		}
 
@@ -137,7 +137,7 @@ namespace Zentevo.WindowsCE.Win32
 			Transfer(name + ".R", ref red, defaultValue.R);
 			Transfer(name + ".G", ref green, defaultValue.G);
 			Transfer(name + ".B", ref blue, defaultValue.B);
-			if ((this.Mode == RegistryMode.Read))
+			if (this.Mode == RegistryMode.Read)
 			{
 				theValue = Color.FromArgb(red, green, blue);
 			}
@@ -149,19 +149,19 @@ namespace Zentevo.WindowsCE.Win32
 		/// </summary>
 		public void Transfer(string name, ref string[] theValues, string[] defaultValues)
 		{
-			if ((this.Mode == RegistryMode.Read))
+			if (this.Mode == RegistryMode.Read)
 			{
 				string strDefaultValue = string.Empty;
 				foreach (string str in defaultValues)
 				{
-					if ((strDefaultValue.Length == 0))
+					if (strDefaultValue.Length == 0)
 						strDefaultValue = str;
 					else
-						strDefaultValue = (strDefaultValue + (";" + str));
+						strDefaultValue = strDefaultValue + ";" + str;
 				}
-				string s = string.Empty;
-				Transfer(name, ref s, strDefaultValue);
-				theValues = s.Split(new char[] { ';' });
+				string storedValue = string.Empty;
+				Transfer(name, ref storedValue, strDefaultValue);
+				theValues = storedValue.Split(new char[] { ';' });
 			}
 			else
 			{
@@ -169,10 +169,10 @@ namespace Zentevo.WindowsCE.Win32
 
 				foreach (string str in theValues)
 				{
-					if ((strValueToWrite.Length == 0))
+					if (strValueToWrite.Length == 0)
 						strValueToWrite = str;
 					else
-						strValueToWrite = (strValueToWrite + (";" + str));
+						strValueToWrite = strValueToWrite + ";" + str;
 				}
 
 				Transfer(name, ref strValueToWrite, string.Empty);
@@ -190,21 +190,21 @@ namespace Zentevo.WindowsCE.Win32
 			RegistryKey key;
 			string subDirectory = string.Empty;
 
-			if ((_location == RegistryHiveKey.CurrentUserSoftware))
+			if (_location == RegistryHiveKey.CurrentUserSoftware)
 			{
 				subDirectory = @"Software\" + _manufacturer + @"\" + _applicationName;
 				key = RegistryRootKey.CurrentUser;
 			}
-			else if ((_location == RegistryHiveKey.LocalMachineSoftware))
+			else if (_location == RegistryHiveKey.LocalMachineSoftware)
 			{
 				subDirectory = @"Software\" + _manufacturer + @"\" + _applicationName;
 				key = RegistryRootKey.LocalMachine;
 			}
-			else if ((_location == RegistryHiveKey.CurrentUserRoot))
+			else if (_location == RegistryHiveKey.CurrentUserRoot)
 			{
 				key = RegistryRootKey.CurrentUser;
 			}
-			else if ((_location == RegistryHiveKey.LocalMachine))
+			else if (_location == RegistryHiveKey.LocalMachine)
 			{
 				key = RegistryRootKey.LocalMachine;
 			}
@@ -217,7 +217,7 @@ namespace Zentevo.WindowsCE.Win32
 			{
 				subDirectory = subDirectory + (@"\" + _section);
 			}
-			if ((_mode == RegistryMode.Write))
+			if (_mode == RegistryMode.Write)
 			{
 				key = key.CreateSubKey(subDirectory);
 			}
@@ -226,7 +226,7 @@ namespace Zentevo.WindowsCE.Win32
 				// The key is opened read-only. A missing key is not an error; the default is
 				// returned instead.
 				key = key.OpenSubKey(subDirectory, false);
-				if ((key == null))
+				if (key == null)
 				{
 					theValue = defaultValue;
 					return;
@@ -234,11 +234,11 @@ namespace Zentevo.WindowsCE.Win32
 			}
 			try
 			{
-				if ((_mode == RegistryMode.Read))
+				if (_mode == RegistryMode.Read)
 				{
 					theValue = key.GetValue(name, defaultValue);
 				}
-				else if (type == System.Type.GetType("System.Int32"))
+				else if (type == typeof(int))
 				{
 					key.SetValue(name, Convert.ToInt32(theValue));
 				}
@@ -351,7 +351,7 @@ namespace Zentevo.WindowsCE.Win32
 			public RegistryKey OpenSubKey(string subkey, bool writeable)
 			{
 				int r = NativeMethods.RegOpenKeyEx(_hrootkey, subkey, 0, 0,  ref _hkey);
-				if ((r == 0)) 
+				if (r == 0) 
 					return new RegistryKey(_hrootkey, _hkey);
 				else
 					return null;
@@ -372,7 +372,7 @@ namespace Zentevo.WindowsCE.Win32
 				// First pass with a null buffer only asks for the data size. A zero size is
 				// treated like a missing value.
 				int r = NativeMethods.RegQueryValueEx((uint) _hkey, name, 0, ref lpType, lpData, ref cbData);
-				if ((r != 0 || cbData == 0))
+				if (r != 0 || cbData == 0)
 				{
 					return defaultValue;
 				}
@@ -382,18 +382,18 @@ namespace Zentevo.WindowsCE.Win32
 					r = NativeMethods.RegQueryValueEx((uint) _hkey, name, 0, ref lpType, lpData, ref cbData);
 					if (lpType == NativeMethods.RegistryValueType.DoubleWord)
 					{
-						int localByte = Convert.ToInt32(lpData[0]);
-						int localByte1 = Convert.ToInt32(lpData[1]);
-						int localByte2 = Convert.ToInt32(lpData[2]);
-						int localByte3 = Convert.ToInt32(lpData[3]);
+						int byte0 = lpData[0];
+						int byte1 = lpData[1];
+						int byte2 = lpData[2];
+						int byte3 = lpData[3];
 						// Little-endian assembly. For example, the bytes 78 56 34 12 (hex) give
 						// 0x12345678.
-						int localIntNumber = localByte | (localByte1 << 8) | ((localByte2 | (localByte3 << 8)) << 16);
-						return (r == 0) ? localIntNumber : defaultValue;
+						int number = byte0 | (byte1 << 8) | ((byte2 | (byte3 << 8)) << 16);
+						return (r == 0) ? number : defaultValue;
 						}
 					else if ((lpType == NativeMethods.RegistryValueType.StringZero) || (lpType == NativeMethods.RegistryValueType.StringZeroExpandable))
 					{
-						string localString = string.Empty;
+						string text = string.Empty;
 						// Each pair of bytes is one UTF-16 char, low byte first; zero chars such as the
 						// terminator are skipped.
 						for(int count=0; count+1<cbData; count+=2)
@@ -404,15 +404,15 @@ namespace Zentevo.WindowsCE.Win32
 							}
 							else
 							{
-								char localChar = Convert.ToChar(lpData[count] | (lpData[count+1] << 8));
-								localString = localString + localChar;
+								char character = Convert.ToChar(lpData[count] | (lpData[count+1] << 8));
+								text = text + character;
 							}
 						}
-						if ((localString ==  null))
+						if (text ==  null)
 						{
-							localString =  NullString;
+							text =  NullString;
 						}
-						return (r == 0) ? localString : defaultValue;
+						return (r == 0) ? text : defaultValue;
 					}
 
 					throw new NotSupportedException("RegistryKey: Unsupported type: " + lpType);
@@ -427,7 +427,7 @@ namespace Zentevo.WindowsCE.Win32
 				// Int32 values are written as a 4-byte DWORD. Every other value is cast to string,
 				// so a non-string value throws InvalidCastException, and null is written as
 				// "(null)".
-				if (theValue != null && theValue.GetType() == Type.GetType("System.Int32"))
+				if (theValue != null && theValue.GetType() == typeof(int))
 				{
 					writePointer = BitConverter.GetBytes((Int32) theValue);
 					r = NativeMethods.RegSetValueEx((uint) _hkey, name, 0, NativeMethods.RegistryValueType.DoubleWord, writePointer, writePointer.GetLength(0));
@@ -436,18 +436,18 @@ namespace Zentevo.WindowsCE.Win32
 				{
 					if (theValue == null)
 						theValue = NullString;
-					writePointer = Encoding.Unicode.GetBytes(((string) theValue));
+					writePointer = Encoding.Unicode.GetBytes((string) theValue);
 					r = NativeMethods.RegSetValueEx((uint) _hkey, name, 0, NativeMethods.RegistryValueType.StringZero, writePointer, writePointer.GetLength(0));
 				}
 
-				if ((r != 0))
+				if (r != 0)
 					throw new InvalidOperationException("RegistryKey: SetValue() failed: " + r);
 			}
 
 			public void Close()
 			{
 				int r = NativeMethods.RegCloseKey((uint) _hkey);
-				if ((r != 0))
+				if (r != 0)
 					throw new InvalidOperationException("RegistryKey: Close() failed: " + r);
 			}
 
