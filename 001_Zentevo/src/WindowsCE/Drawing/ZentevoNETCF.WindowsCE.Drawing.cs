@@ -24,7 +24,7 @@ namespace Zentevo.WindowsCE.Drawing
     {
       bool error= false;
       IntPtr bmDib= IntPtr.Zero;
-      IntPtr bmDibn= IntPtr.Zero;
+      IntPtr bmDibMask= IntPtr.Zero;
       IntPtr hDC= IntPtr.Zero;
       IntPtr hScreenDC= IntPtr.Zero;
 
@@ -53,10 +53,10 @@ namespace Zentevo.WindowsCE.Drawing
         bmInfoHeader.ColorIndexesActuallyUsed= 0;
         bmInfoHeader.ImportantColorIndexes= 0;
 
-        IntPtr DIBits;
+        IntPtr dibBits;
 
         bmDib= NativeMethods.CreateDibSection(hScreenDC, bmInfoHeader, NativeMethods.PaletteUsage.PaletteColors,
-                                                  out DIBits, IntPtr.Zero, 0);
+                                                  out dibBits, IntPtr.Zero, 0);
         hDC= NativeMethods.CreateCompatibleDeviceContext(hScreenDC);
         IntPtr oldDibits= NativeMethods.SelectObject(hDC, bmDib);
         // The colour (XOR) image is drawn first. Any overlay icons are drawn on top.
@@ -80,51 +80,50 @@ namespace Zentevo.WindowsCE.Drawing
         bw.Write((ushort) 8);			      // wBitCount      (Bits per pixel)
 
         // Remembers where dwBytesInRes sits so that it can be patched once the real size is known.
-        int IconDataOffset= (int) ms.Position;
+        int iconDataOffset= (int) ms.Position;
 
-        int ImageSize= 0;
-        int iconIndex= Marshal.SizeOf(typeof(NativeMethods.BitmapInfoHeader));
-        bw.Write((int) 0x00000000);     // dwBytesInRes    (How many bytes in this resource?
+        int bytesInResource= Marshal.SizeOf(typeof(NativeMethods.BitmapInfoHeader));
+        bw.Write(0x00000000);          // dwBytesInRes    (How many bytes in this resource?
         // 6-byte header plus 16-byte entry: the image starts 8 bytes past the dwBytesInRes field,
         // at offset 22.
-        bw.Write((int) IconDataOffset + 8); //              (WHERE IS THIS IMAGE)
+        bw.Write(iconDataOffset + 8); //              (WHERE IS THIS IMAGE)
 
         // copy palette
-        int[] clrs= new int[256];
-        IntPtr palPtr= NativeMethods.GetStockObject(NativeMethods.StockObject.DefaultPalette);
+        int[] paletteEntries= new int[256];
+        IntPtr paletteHandle= NativeMethods.GetStockObject(NativeMethods.StockObject.DefaultPalette);
         // Palette size comes from the stock default palette. This count is written to the header,
         // and as many entries follow.
-        bmInfoHeader.ColorIndexesActuallyUsed= NativeMethods.GetPaletteEntries(palPtr, 0, 256, clrs);
-        iconIndex +=  (int) bmInfoHeader.ColorIndexesActuallyUsed*4;
+        bmInfoHeader.ColorIndexesActuallyUsed= NativeMethods.GetPaletteEntries(paletteHandle, 0, 256, paletteEntries);
+        bytesInResource +=  (int) bmInfoHeader.ColorIndexesActuallyUsed*4;
 
         // Save DIB image data 
-        bw.Write((uint) bmInfoHeader.Size);
-        bw.Write((int) bmInfoHeader.Width); // cx (icon width)
+        bw.Write(bmInfoHeader.Size);
+        bw.Write(bmInfoHeader.Width); // cx (icon width)
         // 2*height is used since the icon has to store the height of the mask as well.
-        bw.Write((int) bmInfoHeader.Height*2); // cy (icon height, including 'shadow' AND mask)
-        bw.Write((uint) bmInfoHeader.PlanesAndBitCount);
-        bw.Write((uint) bmInfoHeader.Compression);
-        bw.Write((uint) bmInfoHeader.ImageSize);
-        bw.Write((int) bmInfoHeader.HorizontalPixelsPerMeter);
-        bw.Write((int) bmInfoHeader.VerticalPixelsPerMeter);
-        bw.Write((uint) bmInfoHeader.ColorIndexesActuallyUsed);
-        bw.Write((uint) bmInfoHeader.ImportantColorIndexes);
+        bw.Write(bmInfoHeader.Height*2); // cy (icon height, including 'shadow' AND mask)
+        bw.Write(bmInfoHeader.PlanesAndBitCount);
+        bw.Write(bmInfoHeader.Compression);
+        bw.Write(bmInfoHeader.ImageSize);
+        bw.Write(bmInfoHeader.HorizontalPixelsPerMeter);
+        bw.Write(bmInfoHeader.VerticalPixelsPerMeter);
+        bw.Write(bmInfoHeader.ColorIndexesActuallyUsed);
+        bw.Write(bmInfoHeader.ImportantColorIndexes);
 
         for (int i = 0; i < bmInfoHeader.ColorIndexesActuallyUsed; i++)
         {
           // Palette entries are written in blue, green, red, reserved order, as DIB colour tables
           // expect.
-          bw.Write((byte) ((clrs[i] >> 16) & 0xff /*0x00ff0000*/));
-          bw.Write((byte) ((clrs[i] >> 8) & 0xff /*0x0000ff00*/));
-          bw.Write((byte) (clrs[i] & 0xff /*0x000000ff*/ ));
+          bw.Write((byte) ((paletteEntries[i] >> 16) & 0xff /*0x00ff0000*/));
+          bw.Write((byte) ((paletteEntries[i] >> 8) & 0xff /*0x0000ff00*/));
+          bw.Write((byte) (paletteEntries[i] & 0xff /*0x000000ff*/ ));
           bw.Write((byte) 0);
         }
 
         // Save DIB XOR bitmap
-        byte[] bCT = new byte[bmInfoHeader.ImageSize];
-        Marshal.Copy(DIBits, bCT, 0, (int) bmInfoHeader.ImageSize);
-        bw.Write(bCT);
-        iconIndex += (int) bmInfoHeader.ImageSize;
+        byte[] bitmapBytes = new byte[bmInfoHeader.ImageSize];
+        Marshal.Copy(dibBits, bitmapBytes, 0, (int) bmInfoHeader.ImageSize);
+        bw.Write(bitmapBytes);
+        bytesInResource += (int) bmInfoHeader.ImageSize;
 
         // Save DIB AND bitmap
         // Mono icon file, one bit per pixel, for transparency
@@ -133,10 +132,10 @@ namespace Zentevo.WindowsCE.Drawing
         // 128.
         bmInfoHeader.ImageSize = (uint) (((iconWidth + 31) & ~31) >> 3) * (uint) iconHeight;
 
-        bmDibn= NativeMethods.CreateDibSection(hScreenDC, bmInfoHeader, NativeMethods.PaletteUsage.PaletteColors,
-                                                  out DIBits, IntPtr.Zero, 0);
+        bmDibMask= NativeMethods.CreateDibSection(hScreenDC, bmInfoHeader, NativeMethods.PaletteUsage.PaletteColors,
+                                                  out dibBits, IntPtr.Zero, 0);
 
-        oldDibits= NativeMethods.SelectObject(hDC, bmDibn);
+        oldDibits= NativeMethods.SelectObject(hDC, bmDibMask);
         NativeMethods.DrawIconEx(hDC, 0, 0, iconHandle, 0, 0, 0, 0, NativeMethods.DrawIconFlags.Mask);
 
         if (iconHandlesCombine != null)
@@ -144,15 +143,15 @@ namespace Zentevo.WindowsCE.Drawing
             NativeMethods.DrawIconEx(hDC, 0, 0, hIconCombine, 0, 0, 0, 0, NativeMethods.DrawIconFlags.Normal);
 
         NativeMethods.SelectObject(hDC, oldDibits);
-        bCT = new byte[bmInfoHeader.ImageSize]; // AND bitmap is 1 BPP
-        Marshal.Copy(DIBits, bCT, 0, (int) bmInfoHeader.ImageSize);
-        bw.Write(bCT);
-        iconIndex += (int) bmInfoHeader.ImageSize;
+        bitmapBytes = new byte[bmInfoHeader.ImageSize]; // AND bitmap is 1 BPP
+        Marshal.Copy(dibBits, bitmapBytes, 0, (int) bmInfoHeader.ImageSize);
+        bw.Write(bitmapBytes);
+        bytesInResource += (int) bmInfoHeader.ImageSize;
 
-        bw.BaseStream.Position= (long) IconDataOffset;
+        bw.BaseStream.Position= iconDataOffset;
         // Patches the bytes-in-resource field. It is the header size, plus 4 bytes per palette
         // entry, plus the XOR size, plus the AND size.
-        bw.Write(iconIndex);
+        bw.Write(bytesInResource);
       }
       catch
       {
@@ -164,8 +163,8 @@ namespace Zentevo.WindowsCE.Drawing
       if (bmDib!=IntPtr.Zero)
         NativeMethods.DeleteObject(bmDib);
 
-      if (bmDibn!=IntPtr.Zero)
-        NativeMethods.DeleteObject(bmDibn);
+      if (bmDibMask!=IntPtr.Zero)
+        NativeMethods.DeleteObject(bmDibMask);
 
       if (hDC!=IntPtr.Zero)
         NativeMethods.DeleteDeviceContext(hDC);

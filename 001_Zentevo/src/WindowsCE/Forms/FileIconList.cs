@@ -99,13 +99,13 @@ namespace Zentevo.WindowsCE.Forms
 			string hashKey = GenerateHashKey(fileInformation, fileSystemInfo, indicators);
 			if (_hashTable.ContainsKey(hashKey)) return (int)_hashTable[hashKey];
 
-			bool rslt;
+			bool added;
 			if ((fileSystemInfo.Attributes & FileAttributes.Directory) != 0)
-				rslt = AddFolderIcon(indicators);
+				added = AddFolderIcon(indicators);
 			else
-				rslt = AddFileIcon(fileSystemInfo.FullName, indicators);
+				added = AddFileIcon(fileSystemInfo.FullName, indicators);
 
-			if (rslt)
+			if (added)
 			{
 				// Index equals the count of entries added so far, relying on both image lists
 				// receiving exactly one image per success.
@@ -129,24 +129,24 @@ namespace Zentevo.WindowsCE.Forms
 		private static string GenerateHashKey(string fileInformation, FileSystemInfo fileSystemInfo, FileIconIndicators indicators)
 		{
 			StringBuilder sb = new StringBuilder(fileInformation);
-			char k;
+			char typeLetter;
 
 			if ((fileSystemInfo.Attributes & FileAttributes.Directory) != 0)
 			{
 				if ((indicators & FileIconIndicators.Shortcut) != 0)
-					k = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'c' : 'd');
+					typeLetter = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'c' : 'd');
 				else
-					k = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'C' : 'D');
+					typeLetter = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'C' : 'D');
 			}
 			else
 			{
 				if ((indicators & FileIconIndicators.Shortcut) != 0)
-					k = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'e' : 'f');
+					typeLetter = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'e' : 'f');
 				else
-					k = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'E' : 'F');
+					typeLetter = ((indicators & FileIconIndicators.Cryptography) != 0 ? 'E' : 'F');
 			}
 
-			sb[0] = k;
+			sb[0] = typeLetter;
 			return sb.ToString();
 		}
 		#endregion
@@ -279,28 +279,28 @@ namespace Zentevo.WindowsCE.Forms
 
 		private void GetIndicatorIconHandles(FileIconIndicators indicators, out IntPtr[] handles16x16, out IntPtr[] handles32x32)
 		{
-			ArrayList als = new ArrayList();
-			ArrayList alb = new ArrayList();
+			ArrayList smallHandles = new ArrayList();
+			ArrayList largeHandles = new ArrayList();
 
 			if ((indicators & FileIconIndicators.Shortcut) != 0)
 			{
-				als.Add(_shortcutIndicator16x16);
-				alb.Add(_shortcutIndicator32x32);
+				smallHandles.Add(_shortcutIndicator16x16);
+				largeHandles.Add(_shortcutIndicator32x32);
 			}
 
 			if ((indicators & FileIconIndicators.Cryptography) != 0)
 			{
-				als.Add(_ccrryyppttooIndicator16x16);
-				alb.Add(_ccrryyppttooIndicator32x32);
+				smallHandles.Add(_ccrryyppttooIndicator16x16);
+				largeHandles.Add(_ccrryyppttooIndicator32x32);
 			}
 
-			handles16x16 = new IntPtr[als.Count];
-			handles32x32 = new IntPtr[alb.Count];
+			handles16x16 = new IntPtr[smallHandles.Count];
+			handles32x32 = new IntPtr[largeHandles.Count];
 
 			for (int i = 0; i < handles16x16.Length; i++)
 			{
-				handles16x16[i] = (IntPtr)als[i];
-				handles32x32[i] = (IntPtr)alb[i];
+				handles16x16[i] = (IntPtr)smallHandles[i];
+				handles32x32[i] = (IntPtr)largeHandles[i];
 			}
 		}
 		#endregion
@@ -315,13 +315,13 @@ namespace Zentevo.WindowsCE.Forms
 				IntPtr[] handles32x32;
 				GetIndicatorIconHandles(indicators, out handles16x16, out handles32x32);
 
-				IntPtr hlist16 = Shell.LoadIcon(IconType.Folder, false);
-				Icon folderIcon16 = new Icon(new MemoryStream(HICON2Icon.GetIcon(hlist16, false, handles16x16)));
-				NativeMethods.DestroyIcon(hlist16);
+				IntPtr iconHandle16 = Shell.LoadIcon(IconType.Folder, false);
+				Icon folderIcon16 = new Icon(new MemoryStream(HICON2Icon.GetIcon(iconHandle16, false, handles16x16)));
+				NativeMethods.DestroyIcon(iconHandle16);
 
-				IntPtr hlist32 = Shell.LoadIcon(IconType.Folder, true);
-				Icon folderIcon32 = new Icon(new MemoryStream(HICON2Icon.GetIcon(hlist32, true, handles32x32)));
-				NativeMethods.DestroyIcon(hlist32);
+				IntPtr iconHandle32 = Shell.LoadIcon(IconType.Folder, true);
+				Icon folderIcon32 = new Icon(new MemoryStream(HICON2Icon.GetIcon(iconHandle32, true, handles32x32)));
+				NativeMethods.DestroyIcon(iconHandle32);
 
 				_imageList16x16.Images.Add(folderIcon16);
 				_imageList32x32.Images.Add(folderIcon32);
@@ -344,7 +344,7 @@ namespace Zentevo.WindowsCE.Forms
 			GetIndicatorIconHandles(indicators, out handles16x16, out handles32x32);
 
 			int error = 0;
-			uint rslt = NativeMethods.ShellGetFileInfo(
+			uint result = NativeMethods.ShellGetFileInfo(
 				filename,
 				0,
 				_shellGetFileInfoBuffer,
@@ -354,20 +354,20 @@ namespace Zentevo.WindowsCE.Forms
 
 			// One size failing still lets the other size be added; that image is taken out again
 			// below, so both lists keep one image per index.
-			if (rslt == 0)
+			if (result == 0)
 			{
 				error++;
 			}
 			else
 			{
 				// The handle is read as 32 bits, matching the platform's pointer size.
-				IntPtr hlist = new IntPtr(BitConverter.ToInt32(_shellGetFileInfoBuffer, 0));
-				Icon fileIcon = new Icon(new MemoryStream(HICON2Icon.GetIcon(hlist, false, handles16x16)));
-				NativeMethods.DestroyIcon(hlist);
+				IntPtr iconHandle = new IntPtr(BitConverter.ToInt32(_shellGetFileInfoBuffer, 0));
+				Icon fileIcon = new Icon(new MemoryStream(HICON2Icon.GetIcon(iconHandle, false, handles16x16)));
+				NativeMethods.DestroyIcon(iconHandle);
 				_imageList16x16.Images.Add(fileIcon);
 			}
 
-			rslt = NativeMethods.ShellGetFileInfo(
+			result = NativeMethods.ShellGetFileInfo(
 				filename,
 				0,
 				_shellGetFileInfoBuffer,
@@ -375,15 +375,15 @@ namespace Zentevo.WindowsCE.Forms
 				NativeMethods.ShellGetFileInfoFlags.Icon
 				);
 
-			if (rslt == 0)
+			if (result == 0)
 			{
 				error++;
 			}
 			else
 			{
-				IntPtr hlist = new IntPtr(BitConverter.ToInt32(_shellGetFileInfoBuffer, 0));
-				Icon fileIcon = new Icon(new MemoryStream(HICON2Icon.GetIcon(hlist, true, handles32x32)));
-				NativeMethods.DestroyIcon(hlist);
+				IntPtr iconHandle = new IntPtr(BitConverter.ToInt32(_shellGetFileInfoBuffer, 0));
+				Icon fileIcon = new Icon(new MemoryStream(HICON2Icon.GetIcon(iconHandle, true, handles32x32)));
+				NativeMethods.DestroyIcon(iconHandle);
 				_imageList32x32.Images.Add(fileIcon);
 			}
 
