@@ -23,7 +23,7 @@ namespace Zentevo.WindowsCE.Forms
 		/// Set by DoCopyToClipboard and read at paste time, so a paste moves files only when the
 		/// last clipboard action was a cut.
 		/// </summary>
-		private bool _cutOpteration;
+		private bool _cutOperation;
 		#endregion
 
 
@@ -191,7 +191,7 @@ namespace Zentevo.WindowsCE.Forms
 		/// </summary>
 		public void DoCopyToClipboard(bool copy)
 		{
-			_cutOpteration = !copy;
+			_cutOperation = !copy;
 
 			if (this.MultipleSelection) DoCopyToClipboardMs();
 			else DoCopyToClipboardSs();
@@ -252,14 +252,14 @@ namespace Zentevo.WindowsCE.Forms
 
 			if (StringUtility.IsNullOrEmpty(oldName)) return;
 
-			InputDialog id = new InputDialog("Rename", "New name:", InputDialogStyles.MandatoryValue | InputDialogStyles.CenterDialog | InputDialogStyles.FileNameCharsOnly);
+			InputDialog inputDialog = new InputDialog("Rename", "New name:", InputDialogStyles.MandatoryValue | InputDialogStyles.CenterDialog | InputDialogStyles.FileNameCharsOnly);
 
-			if (id.ShowDialog(oldName) == DialogResult.OK)
+			if (inputDialog.ShowDialog(oldName) == DialogResult.OK)
 			{
-				if (File.Rename(CurrentItem, Directory.AdjustPath(CurrentDirectory + @"\" + id.TextValue), true, "Rename failed"))
+				if (File.Rename(CurrentItem, Directory.AdjustPath(CurrentDirectory + @"\" + inputDialog.TextValue), true, "Rename failed"))
 				{
 					int index = this.CurrentSelectedItemIndex;
-					base.Items[index].Text = id.TextValue;
+					base.Items[index].Text = inputDialog.TextValue;
 
 					// refresh summary (maybe statistics changed?)
 					SetStatusBarSummaryText();
@@ -279,16 +279,16 @@ namespace Zentevo.WindowsCE.Forms
 		/// </summary>
 		public void DoNewDirectoryAction()
 		{
-			InputDialog id = new InputDialog("Create directory", "Name:", InputDialogStyles.MandatoryValue | InputDialogStyles.CenterDialog | InputDialogStyles.FileNameCharsOnly);
+			InputDialog inputDialog = new InputDialog("Create directory", "Name:", InputDialogStyles.MandatoryValue | InputDialogStyles.CenterDialog | InputDialogStyles.FileNameCharsOnly);
 
-			if (id.ShowDialog() == DialogResult.OK)
+			if (inputDialog.ShowDialog() == DialogResult.OK)
 			{
 				DirectoryInfo newDirectoryInfo = new DirectoryInfo(CurrentDirectory);
 
 				try
 				{
-					newDirectoryInfo.CreateSubdirectory(id.TextValue);
-					InsertItem(id.TextValue, false);
+					newDirectoryInfo.CreateSubdirectory(inputDialog.TextValue);
+					InsertItem(inputDialog.TextValue, false);
 				}
 				catch (IOException ex)
 				{
@@ -336,7 +336,7 @@ namespace Zentevo.WindowsCE.Forms
 			// path even with different casing.
 			bool isSameName = (newName.ToUpper(CultureInfo.CurrentUICulture) == name.ToUpper(CultureInfo.CurrentUICulture));
 
-			if (_cutOpteration)
+			if (_cutOperation)
 			{
 				// Moving onto itself is refused outright, while a copy onto itself is renamed
 				// below.
@@ -433,9 +433,9 @@ namespace Zentevo.WindowsCE.Forms
 		/// </summary>
 		private void EndCutOperation()
 		{
-			if (!_cutOpteration) return;
+			if (!_cutOperation) return;
 			DoResetClipboard();
-			_cutOpteration = false;
+			_cutOperation = false;
 		}
 		#endregion
 

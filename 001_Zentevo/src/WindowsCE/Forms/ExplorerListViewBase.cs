@@ -493,64 +493,64 @@ public abstract class ExplorerListViewBase : ListView
         // Each setting goes through the property setter, so the caption and the list update as
         // values load. The control is hidden meanwhile, and that stops FillListView from running.
         bool
-        b;
+        boolValue;
 
-        b = this.FullRowSelect;
-        registry.Transfer("FullRowSelect", ref b, true);
-        this.FullRowSelect = b;
-        b = this.ShowHiddenFiles;
-        registry.Transfer("ShowHiddenFiles", ref b, false);
-        this.ShowHiddenFiles = b;
-        b = this.ShowAttributeColumn;
-        registry.Transfer("ShowAttrColumn", ref b, false);
-        this.ShowAttributeColumn = b;
+        boolValue = this.FullRowSelect;
+        registry.Transfer("FullRowSelect", ref boolValue, true);
+        this.FullRowSelect = boolValue;
+        boolValue = this.ShowHiddenFiles;
+        registry.Transfer("ShowHiddenFiles", ref boolValue, false);
+        this.ShowHiddenFiles = boolValue;
+        boolValue = this.ShowAttributeColumn;
+        registry.Transfer("ShowAttrColumn", ref boolValue, false);
+        this.ShowAttributeColumn = boolValue;
         Int32
-        i;
-        i = (int)this.CaptionMode;
-        registry.Transfer("CaptionMode", ref i, (int)ExplorerListViewCaptionMode.Directory);
-        this.CaptionMode = (ExplorerListViewCaptionMode)i;
-        b = this.InternalClipboard;
-        registry.Transfer("InternalClipboard", ref b, false);
-        this.InternalClipboard = b;
-        b = this.StatusBarFullName;
-        registry.Transfer("StatusBarFullName", ref b, true);
-        this.StatusBarFullName = b;
-        b = this.MultipleSelection;
-        registry.Transfer("MultipleSelection", ref b, true);
-        this.MultipleSelection = b;
-        b = this.QuickWindowsDirectory;
-        registry.Transfer("QuickWindowsDir", ref b, true);
-        this.QuickWindowsDirectory = b;
+        intValue;
+        intValue = (int)this.CaptionMode;
+        registry.Transfer("CaptionMode", ref intValue, (int)ExplorerListViewCaptionMode.Directory);
+        this.CaptionMode = (ExplorerListViewCaptionMode)intValue;
+        boolValue = this.InternalClipboard;
+        registry.Transfer("InternalClipboard", ref boolValue, false);
+        this.InternalClipboard = boolValue;
+        boolValue = this.StatusBarFullName;
+        registry.Transfer("StatusBarFullName", ref boolValue, true);
+        this.StatusBarFullName = boolValue;
+        boolValue = this.MultipleSelection;
+        registry.Transfer("MultipleSelection", ref boolValue, true);
+        this.MultipleSelection = boolValue;
+        boolValue = this.QuickWindowsDirectory;
+        registry.Transfer("QuickWindowsDir", ref boolValue, true);
+        this.QuickWindowsDirectory = boolValue;
         // The sort mode is assigned to the field, not the property, so loading it does not cause a
         // refill.
-        i = (int)_sortmode;
-        registry.Transfer("SortMode", ref i, (int)FileSortingMode.ByName);
-        _sortmode = (FileSortingMode)i;
-        i = (int)this.View;
-        registry.Transfer("ViewMode", ref i, (int)View.Details);
-        this.View = (View)i;
-        b = this.UseIcons;
-        registry.Transfer("UseIcons", ref b, true);
-        this.UseIcons = b;
+        intValue = (int)_sortmode;
+        registry.Transfer("SortMode", ref intValue, (int)FileSortingMode.ByName);
+        _sortmode = (FileSortingMode)intValue;
+        intValue = (int)this.View;
+        registry.Transfer("ViewMode", ref intValue, (int)View.Details);
+        this.View = (View)intValue;
+        boolValue = this.UseIcons;
+        registry.Transfer("UseIcons", ref boolValue, true);
+        this.UseIcons = boolValue;
         Int32
-        w;
+        listWidth;
         Int32
-        a;
-        w = this.Width;
-        a = _columnName.Width;
+        columnWidth;
+        listWidth = this.Width;
+        columnWidth = _columnName.Width;
         // The default widths split the control width 40/30/30. For width 240 that gives 96, 72 and
         // 72. The attribute column defaults to 15.
-        registry.Transfer("Name.Width", ref a, w * 40 / 100);
-        _columnName.Width = a;
-        a = _columnAttr.Width;
-        registry.Transfer("Name.Attr", ref a, 15);
-        _columnAttr.Width = a;
-        a = _columnSize.Width;
-        registry.Transfer("Size.Width", ref a, w * 30 / 100);
-        _columnSize.Width = a;
-        a = _columnModified.Width;
-        registry.Transfer("Modified.Width", ref a, w * 30 / 100);
-        _columnModified.Width = a;
+        registry.Transfer("Name.Width", ref columnWidth, listWidth * 40 / 100);
+        _columnName.Width = columnWidth;
+        columnWidth = _columnAttr.Width;
+        registry.Transfer("Name.Attr", ref columnWidth, 15);
+        _columnAttr.Width = columnWidth;
+        columnWidth = _columnSize.Width;
+        registry.Transfer("Size.Width", ref columnWidth, listWidth * 30 / 100);
+        _columnSize.Width = columnWidth;
+        columnWidth = _columnModified.Width;
+        registry.Transfer("Modified.Width", ref columnWidth, listWidth * 30 / 100);
+        _columnModified.Width = columnWidth;
         this.Visible = true;
     }
 
@@ -582,9 +582,9 @@ public abstract class ExplorerListViewBase : ListView
         ListViewItem
         item;
         string
-        str;
-        str = fullQualified ? Zentevo.WindowsCE.IO.File.GetNameWithoutPath(name) : name;
-        item = new ListViewItem(str);
+        itemText;
+        itemText = fullQualified ? Zentevo.WindowsCE.IO.File.GetNameWithoutPath(name) : name;
+        item = new ListViewItem(itemText);
         // Inserts only the name at the top. No size, date or icon is added and the summary is not
         // updated.
         this.Items.Insert(0, item);
@@ -649,13 +649,13 @@ public abstract class ExplorerListViewBase : ListView
     {
         // speedup by don't paint the list
         string
-        tmp;
+        statusText;
 
         // Hidden means a batch update is in progress. The caller fills the list once it is visible
         // again.
         if (!this.Visible)
             return;
-        tmp = string.Empty;
+        statusText = string.Empty;
         try
         {
             WaitCursor.Show();
@@ -663,7 +663,7 @@ public abstract class ExplorerListViewBase : ListView
             {
                 // The current status text is saved so it can be put back. The finally block then
                 // replaces it with the summary if that is enabled.
-                tmp = _statusBar.Text;
+                statusText = _statusBar.Text;
                 // indicate some action by using a placeholder
                 _statusBar.Text = _currentDirectory + "...";
                 _statusBar.Refresh();
@@ -678,7 +678,7 @@ public abstract class ExplorerListViewBase : ListView
             WaitCursor.Hide();
             this.Visible = true;
             if (_statusBar != null)
-                _statusBar.Text = tmp;
+                _statusBar.Text = statusText;
             SetStatusBarSummaryText();
         }
     }
@@ -765,11 +765,11 @@ public abstract class ExplorerListViewBase : ListView
         this.BringToFront();
 
         int
-        w;
-        w = this.Width;
-        _columnName.Width = w * 40 / 100;
-        _columnSize.Width = w * 30 / 100;
-        _columnModified.Width = w * 30 / 100;
+        listWidth;
+        listWidth = this.Width;
+        _columnName.Width = listWidth * 40 / 100;
+        _columnSize.Width = listWidth * 30 / 100;
+        _columnModified.Width = listWidth * 30 / 100;
         this.FullRowSelect = true;
     }
 
@@ -878,14 +878,14 @@ public abstract class ExplorerListViewBase : ListView
                 }
             }
         }
-        catch (IOException exx)
+        catch (IOException ex)
         {
-            ExclamationMessage(exx.Message);
+            ExclamationMessage(ex.Message);
         }
-        catch (NullReferenceException exx)
+        catch (NullReferenceException ex)
         {
             // fetching information not possible
-            ExclamationMessage(exx.Message);
+            ExclamationMessage(ex.Message);
         }
         // The icon cache is dumped after every fill while the debug flag is set, including after a
         // failed fill.
