@@ -24,7 +24,7 @@ namespace Zentevo.Taxometer.UI
 	{
 		#region Private Fields
 
-		private Boolean _forceExitAppliction = false;
+		private Boolean _forceExitApplication = false;
 
 		#endregion Private Fields
 
@@ -80,7 +80,7 @@ namespace Zentevo.Taxometer.UI
 		{
 			// Closing through Done sets this flag and skips the question; any other close asks,
 			// with No as default, and No cancels the close.
-			if (!_forceExitAppliction)
+			if (!_forceExitApplication)
 			{
 				DialogResult dialogResult = MessageBox.Show(String.Format(Strings.AskCloseApplication, Strings.ApplicationName), Strings.ApplicationName, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 				if (dialogResult == DialogResult.No) e.Cancel = true;
@@ -129,10 +129,10 @@ namespace Zentevo.Taxometer.UI
 			}
 		}
 
-		private void ExitAppliction()
+		private void ExitApplication()
 		{
 			// Must be set before Close so OnClosing does not ask for confirmation.
-			_forceExitAppliction = true;
+			_forceExitApplication = true;
 			this.Close();
 		}
 
@@ -327,7 +327,7 @@ namespace Zentevo.Taxometer.UI
 
 		private void DoneMenuItem_Click(Object sender, EventArgs e)
 		{
-			ExitAppliction();
+			ExitApplication();
 		}
 
 		/// <summary>
