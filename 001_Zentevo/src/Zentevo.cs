@@ -65,13 +65,13 @@ namespace Zentevo
 
       // A single separator is taken as the decimal point, with the fraction dropped. Two
       // separators, as in "1.234,5", throw instead of being read as thousands grouping.
-      string[] sNumber= value.Split(',', '.');
-      if (sNumber.Length > 2)
+      string[] numberParts= value.Split(',', '.');
+      if (numberParts.Length > 2)
         throw new FormatException("'" + value + "' cannot be converted to Int32");
 
       // Invariant parsing means the result does not depend on the current culture. Overflow or
       // non-digit text throws from System.Convert.
-      return System.Convert.ToInt32(sNumber[0], System.Globalization.CultureInfo.InvariantCulture);
+      return System.Convert.ToInt32(numberParts[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 
   }

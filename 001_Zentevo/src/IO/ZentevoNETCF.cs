@@ -19,8 +19,7 @@ namespace Zentevo.IO {
     public static string ChangeTo(string currentDirectory, string changeToDirectory) {
       // Both '\' and '/' split the path, and empty segments are dropped, so "\a//b\" and "/a/b"
       // are treated the same. Trailing separators are trimmed first, so going up drops the last name.
-      string current= currentDirectory;
-      string[] parts= current.TrimEnd('\\', '/').Split('\\', '/');
+      string[] parts= currentDirectory.TrimEnd('\\', '/').Split('\\', '/');
       string newPath= string.Empty;
       // Going up drops the last segment. At the root, or with only one segment, the result is "\"
       // and never an empty string.
@@ -136,8 +135,8 @@ namespace Zentevo.IO {
       string[] fileNames= System.IO.Directory.GetFiles(_directory, _patterns);
       foreach (string filename in fileNames) {
         if (_ignoreHiddenFiles) {
-          FileInfo di= new FileInfo(filename);
-          if ((di.Attributes & FileAttributes.Hidden) != 0) {
+          FileInfo fileInfo= new FileInfo(filename);
+          if ((fileInfo.Attributes & FileAttributes.Hidden) != 0) {
             continue;
           }
         }
@@ -200,7 +199,7 @@ namespace Zentevo.IO {
       if ((filesize > 80) && ((attributes & ((long) FileAttributes.Directory)) == 0) && (Zentevo.WindowsCE.Cryptography.CCrryyppttoo.IsEncrypted(fi.FullName)))
         attributes= (attributes | 32768);
 
-      return (filesize > 80 ? attributes : attributes);
+      return attributes;
     }
 
 
@@ -280,8 +279,8 @@ namespace Zentevo.IO {
             return -1;
         } else {
           // A folder counts as DateTime.MinValue against a file, so it sorts first.
-          DateTime dt1= (fi1 == null ? new DateTime(1, 1, 1) : fi1.LastWriteTime);
-          DateTime dt2= (fi2 == null ? new DateTime(1, 1, 1) : fi2.LastWriteTime);
+          DateTime dt1= (fi1 == null ? DateTime.MinValue : fi1.LastWriteTime);
+          DateTime dt2= (fi2 == null ? DateTime.MinValue : fi2.LastWriteTime);
 
           if (dt1 > dt2)
             return 1;

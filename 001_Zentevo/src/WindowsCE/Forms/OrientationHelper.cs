@@ -14,10 +14,10 @@ namespace Zentevo.WindowsCE.Forms
 		private struct ControlInfo
 		{
 			public Control Control;
-			public int X;
-			public int Y;
-			public int W;
-			public int H;
+			public int LeftPortrait;
+			public int TopPortrait;
+			public int WidthPortrait;
+			public int HeightPortrait;
 
 			public int LeftLandscape;
 			public int TopLandscape;
@@ -46,18 +46,18 @@ namespace Zentevo.WindowsCE.Forms
 		#region ResizeAndMoveControls
 		public void ResizeAndMoveControls()
 		{
-			var env = FormUtility.Orientation;
+			var formFactor = FormUtility.Orientation;
 			// Nothing is moved unless the form factor differs from the last applied one.
-			if (_lastDisplayFormFactor == env) return;
+			if (_lastDisplayFormFactor == formFactor) return;
 
 			// Square screens use the landscape placement.
-			if (env == DisplayFormFactor.Portrait)
+			if (formFactor == DisplayFormFactor.Portrait)
 			{
 				foreach (ControlInfo ci in _controlInfos)
 				{
-					ci.Control.Location = new Point(ci.X, ci.Y);
+					ci.Control.Location = new Point(ci.LeftPortrait, ci.TopPortrait);
 					// Width -1 means position only; the size is left alone in both orientations.
-					if (ci.WidthLandscape != -1) ci.Control.Size = new Size(ci.W, ci.H);
+					if (ci.WidthLandscape != -1) ci.Control.Size = new Size(ci.WidthPortrait, ci.HeightPortrait);
 				}
 			}
 			else
@@ -69,7 +69,7 @@ namespace Zentevo.WindowsCE.Forms
 				}
 			}
 
-			_lastDisplayFormFactor = env;
+			_lastDisplayFormFactor = formFactor;
 		}
 		#endregion
 
@@ -82,10 +82,10 @@ namespace Zentevo.WindowsCE.Forms
 			ci.Control = control;
 			// The portrait position is captured from the control now, so call Add while it is in
 			// its portrait layout.
-			ci.X = control.Location.X;
-			ci.Y = control.Location.Y;
-			ci.W = control.Size.Width;
-			ci.H = control.Size.Height;
+			ci.LeftPortrait = control.Location.X;
+			ci.TopPortrait = control.Location.Y;
+			ci.WidthPortrait = control.Size.Width;
+			ci.HeightPortrait = control.Size.Height;
 
 			ci.LeftLandscape = left;
 			ci.TopLandscape = top;
@@ -107,11 +107,11 @@ namespace Zentevo.WindowsCE.Forms
 		public void Add(Control control)
 		{
 			int left = control.Left;
-			int width1 = (Zentevo.WindowsCE.Forms.FormUtility.Orientation == DisplayFormFactor.Portrait ? Screen.PrimaryScreen.Bounds.Height : Screen.PrimaryScreen.Bounds.Width);
-			int width2 = (Zentevo.WindowsCE.Forms.FormUtility.Orientation == DisplayFormFactor.Portrait ? Screen.PrimaryScreen.Bounds.Width : Screen.PrimaryScreen.Bounds.Height);
+			int landscapeWidth = (Zentevo.WindowsCE.Forms.FormUtility.Orientation == DisplayFormFactor.Portrait ? Screen.PrimaryScreen.Bounds.Height : Screen.PrimaryScreen.Bounds.Width);
+			int portraitWidth = (Zentevo.WindowsCE.Forms.FormUtility.Orientation == DisplayFormFactor.Portrait ? Screen.PrimaryScreen.Bounds.Width : Screen.PrimaryScreen.Bounds.Height);
 
-			control.Width = width2 - 2 * left;
-			Add(control, control.Left, control.Top, width1 - 2 * left, control.Height);
+			control.Width = portraitWidth - 2 * left;
+			Add(control, control.Left, control.Top, landscapeWidth - 2 * left, control.Height);
 		}
 		#endregion
 	}

@@ -32,14 +32,14 @@ namespace Zentevo.WindowsCE.Forms
 			
 			if( hCursor != 0 )
 			{
-				int hPrev = NativeMethods.SetCursor( hCursor );
+				NativeMethods.SetCursor( hCursor );
 			}
 		}
 		
 		public static void Hide()
 		{
 			// Passing 0 removes the cursor rather than restoring the previous one.
-			int hPrev = NativeMethods.SetCursor( 0 );
+			NativeMethods.SetCursor( 0 );
 		}
 		
 		public void Dispose()

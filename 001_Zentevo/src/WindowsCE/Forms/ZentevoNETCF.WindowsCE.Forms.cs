@@ -55,13 +55,13 @@ namespace Zentevo.WindowsCE.Forms
       // moves focus to this list view.
       listView.Focus();
       System.IntPtr focusHandle= NativeMethods.GetFocus();
-      int styles = NativeMethods.GetWindowLong(focusHandle, NativeMethods.SetWindowLongConstants.GETSTYLE);
+      int styles = NativeMethods.GetWindowLong(focusHandle, NativeMethods.SetWindowLongConstants.GWL_STYLE);
       // Style bit 0x4 is cleared to allow multiple selection and set to allow only a single one.
       if (multipleSelection) // Enable multiple selection
         styles &= ~0x00000004;
       else              // Disable multiple selection
         styles |= 0x00000004;
-      int result= NativeMethods.SetWindowLong(focusHandle, NativeMethods.SetWindowLongConstants.GETSTYLE, styles);
+      int result= NativeMethods.SetWindowLong(focusHandle, NativeMethods.SetWindowLongConstants.GWL_STYLE, styles);
       if (result == 0)
       {
         int err = Marshal.GetLastWin32Error();

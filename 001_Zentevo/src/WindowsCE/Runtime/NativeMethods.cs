@@ -188,7 +188,7 @@ namespace Zentevo.WindowsCE.Runtime
 		/// </summary>
 		internal sealed class SetWindowLongConstants
 		{
-			internal const int GETSTYLE = -16;
+			internal const int GWL_STYLE = -16;
 		}
 
 		/// <summary>

@@ -52,17 +52,17 @@ namespace Zentevo.WindowsCE.Telephony
 
 			Address addressData = new Address(phoneNumber, addressType);
 
-			TextProviderSpecificData returnSome = new TextProviderSpecificData();
+			TextProviderSpecificData providerData = new TextProviderSpecificData();
 
-			returnSome.MessageOptions = TextProviderMessageOptions.None; /* Do not request delivery report */
-			returnSome.MessageClass = ProviderSpecificMessageClass.Class1;
-			returnSome.ReplaceOption = ProviderSpecificReplaceOption.None;
+			providerData.MessageOptions = TextProviderMessageOptions.None; /* Do not request delivery report */
+			providerData.MessageClass = ProviderSpecificMessageClass.Class1;
+			providerData.ReplaceOption = ProviderSpecificReplaceOption.None;
 
 			int messageId;
 			// The text is sent as UTF-16 bytes. Its length in bytes, not in characters, goes to
 			// the native call.
 			byte[] buffer = Encoding.Unicode.GetBytes(messageText);
-			returnValue = NativeMethods.SmsSendMessage(handle, null, addressData, null, buffer, buffer.Length, returnSome, returnSome.Size,NativeMethods.SmsDataEncoding.Optimal, 0, out messageId);
+			returnValue = NativeMethods.SmsSendMessage(handle, null, addressData, null, buffer, buffer.Length, providerData, providerData.Size,NativeMethods.SmsDataEncoding.Optimal, 0, out messageId);
 			Logger.WriteLineIf((returnValue != 0), "NativeMethods.SmsSendMessage() returned: {0}", returnValue);
 
 			// The handle is closed whatever the send result was; a send error is returned before a

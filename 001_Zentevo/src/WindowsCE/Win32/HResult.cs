@@ -88,9 +88,9 @@ namespace Zentevo.WindowsCE.Win32
 		{
 			// The MessageBox enums carry the native style bit values, so ORing them gives a single
 			// style word for the native box.
-			int myType = (int) buttons | (int) icon | (int) defaultButton;
+			int style = (int) buttons | (int) icon | (int) defaultButton;
 
-			return (DialogResult) NativeMethods.ZentevoDisplayLastError(_resultCode, caption, myType, displayResultCodeNumber);
+			return (DialogResult) NativeMethods.ZentevoDisplayLastError(_resultCode, caption, style, displayResultCodeNumber);
 		}
 
 		#endregion Methods

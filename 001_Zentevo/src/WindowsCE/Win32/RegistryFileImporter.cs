@@ -175,10 +175,10 @@ namespace Zentevo.WindowsCE.Win32
         {
             // IndexOf finds the first '=', so a value name containing '=' is split at the wrong
             // place; a line with no '=' gives -1 and Substring throws.
-            int theIndex = line.IndexOf('=');
+            int equalsIndex = line.IndexOf('=');
 
-            string name = line.Substring(0, theIndex).Trim();
-            string value = line.Substring(theIndex + 1).Trim();
+            string name = line.Substring(0, equalsIndex).Trim();
+            string value = line.Substring(equalsIndex + 1).Trim();
 
             // Surrounding quotes are removed after trimming spaces; "@" becomes the empty name,
             // which addresses the key's default value.
