@@ -16,7 +16,7 @@ namespace Zentevo.Windows.Forms
     private readonly InitializeFunction _initFunction;
     private Timer _initializeTimer;
     private int _initializeTimerCounter;
-    private bool _initalizeCompleted;
+    private bool _initializeCompleted;
 
 
     public InitializeTool(InitializeFunction initFunction)
@@ -32,7 +32,7 @@ namespace Zentevo.Windows.Forms
 
     public bool Completed
     {
-      get { return this._initalizeCompleted; }
+      get { return this._initializeCompleted; }
     }
 
 
@@ -61,7 +61,7 @@ namespace Zentevo.Windows.Forms
       _initFunction();
       WaitCursor.Hide();
 
-      _initalizeCompleted= true;
+      _initializeCompleted= true;
 
       _initializeTimer.Dispose();
       _initializeTimer= null;

@@ -20,7 +20,7 @@ public class EditMenu : IDisposable
     _menuItemEditCut = new MenuItem(),
     _menuItemEditCopy = new MenuItem(),
     _menuItemEditPaste = new MenuItem(),
-    _menuItemSeperator = new MenuItem(),
+    _menuItemSeparator = new MenuItem(),
     _menuItemEditSelectAll = new MenuItem();
 
     /// <summary>
@@ -32,7 +32,7 @@ public class EditMenu : IDisposable
         _menuItemEdit.MenuItems.Add(_menuItemEditCut);
         _menuItemEdit.MenuItems.Add(_menuItemEditCopy);
         _menuItemEdit.MenuItems.Add(_menuItemEditPaste);
-        _menuItemEdit.MenuItems.Add(_menuItemSeperator);
+        _menuItemEdit.MenuItems.Add(_menuItemSeparator);
         _menuItemEdit.MenuItems.Add(_menuItemEditSelectAll);
         _menuItemEdit.Popup += new EventHandler(MenuItemEdit_Popup);
         _menuItemEditCut.Click += new EventHandler(MenuItemEditCut_Click);
@@ -122,7 +122,7 @@ public class EditMenu : IDisposable
         _menuItemEditCut.Text = "C&ut";
         _menuItemEditCopy.Text = "&Copy";
         _menuItemEditPaste.Text = "&Paste";
-        _menuItemSeperator.Text = "-";
+        _menuItemSeparator.Text = "-";
         _menuItemEditSelectAll.Text = "&Select All";
     }
 
